@@ -353,10 +353,10 @@ public class Localization : MonoBehaviour
 
 	public static string GetLocale()
 	{
-		// The locale is always reported as "en", overwriting localeString, so Localize returns
-		// text unchanged.
-		localeString = "en";
-		return "en";
+		// The stored locale, "en" when none is stored.
+		if(string.IsNullOrEmpty(localeString))
+			localeString = "en";
+		return localeString;
 	}
 
 	public static bool FacebookEnabled()

@@ -21,6 +21,7 @@ namespace QuameVio.KittyPawp{
 				InitIfNotInited();
 				return s_analyticsServices;
 			}
+			set{ s_analyticsServices = value; }
 		}
 
 		void Awake(){

@@ -2,7 +2,7 @@ namespace QuameVio.KittyPawp
 {
 /// <summary>
 /// Implements IAnalyticsService by turning each game event into a DeltaDNA.GameEvent; every Log
-/// method builds the event and discards it when the method returns.
+/// method builds the event and records it through DeltaDNA.
 /// </summary>
 public class DDNAAnalyticsService : IAnalyticsService
 {
@@ -49,12 +49,14 @@ public class DDNAAnalyticsService : IAnalyticsService
     {
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogAppEndEvent(AppEndEvent e)
     {
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFirstIAPEvent(FirstIAPEvent e)
@@ -67,6 +69,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         g.AddParam("itemSKU", e.itemName);
         g.AddParam("catBells", e.catBells);
         g.AddParam("usd", e.usdAmount);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogCoinStoreEvent(CoinStoreEvent e)
@@ -84,6 +87,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         // totals.
         g.AddParam("catBells", e.totalCatbells);
         g.AddParam("usd", e.totalAmount);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogLevelEvent(LevelEvent e)
@@ -112,6 +116,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         g.AddParam("catastropheTimeBefore1Star", e.catastropheTimeBefore1Star);
         g.AddParam("timeSpentToWinCatTrap", e.timeSpentToWinCatTrap);
         g.AddParam("candiesSaved", e.candiesSaved);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogMoreHeartsPopupEvent(MoreHeartsPopupEvent e)
@@ -121,12 +126,14 @@ public class DDNAAnalyticsService : IAnalyticsService
 
         g.AddParam("didRefill", e.didRefill);
         g.AddParam("catBellCost", e.catBellCost);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFacebookLoginEvent(FacebookLoginEvent e)
     {
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogSendLifeEvent(SendLifeEvent e)
@@ -135,6 +142,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         // The parameter key keeps the field's spelling, so any consumer must match it exactly.
         g.AddParam("reciepientId", e.reciepientId);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogWorldMapEvent(WorldMapEvent e)
@@ -145,6 +153,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         g.AddParam("didClickSettings", e.didClickSettings);
         g.AddParam("didClickSendLives", e.didClickSendLives);
         g.AddParam("didClickInviteFriends", e.didClickInviteFriends);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUETutorialPopupEvent(FTUETutorialPopupEvent e)
@@ -153,6 +162,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
         g.AddParam("title", e.title);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUELevelCanCompleteEvent(FTUELevelCanCompleteEvent e)
@@ -160,6 +170,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUELevelCompletedEvent(FTUELevelCompletedEvent e)
@@ -168,6 +179,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
         g.AddParam("score", e.score);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUELevelLoadedEvent(FTUELevelLoadedEvent e)
@@ -175,6 +187,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUEMapLoadedEvent(FTUEMapLoadedEvent e)
@@ -183,6 +196,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         // Sent as the string "true" rather than a boolean.
         g.AddParam("mapLoaded", "true");
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
    
@@ -193,6 +207,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         g.AddParam("level", e.level);
         // The action flag is always the string "true"; the event type alone records what happened.
         g.AddParam("action", "true");
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUESuperUsedEvent(FTUESuperUsedEvent e)
@@ -201,6 +216,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
         g.AddParam("action", "true");
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
     
 
@@ -210,6 +226,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         PopulateBaseEvent(e, out g);
         g.AddParam("level", e.level);
         g.AddParam("action", "true");
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
     
 
@@ -217,6 +234,7 @@ public class DDNAAnalyticsService : IAnalyticsService
     {
         DeltaDNA.GameEvent g;
         PopulateBaseEvent(e, out g);
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     public void LogFTUELevelSelectedEvent(FTUELevelSelectedEvent e)
@@ -226,6 +244,7 @@ public class DDNAAnalyticsService : IAnalyticsService
         // Unlike the other level parameters, the level here is converted to a string before it is
         // added.
         g.AddParam("level", e.level.ToString());
+        DeltaDNA.DDNA.Instance.RecordEvent(g);
     }
 
     #endregion

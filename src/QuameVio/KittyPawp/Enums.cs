@@ -20,6 +20,7 @@ namespace QuameVio.KittyPawp
     [Flags]
     public enum BubbleColorMask
     {
+        none = 0,
         red = 1,
         yellow = 2,
         green = 4,

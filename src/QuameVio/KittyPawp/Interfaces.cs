@@ -50,7 +50,7 @@ namespace QuameVio.KittyPawp
         /// The pop can be deferred by delay; activateUponPop decides whether the bubble's effect
         /// also triggers.
         /// </summary>
-        void SchedulePop(float delay, bool activateUponPop);
+        void SchedulePop(float delay, bool activateUponPop = false);
         void Activate();
         void Pop();
         void Drop();

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using FullInspector;
 using System.Collections;
-using FullSerializer;
 
 namespace QuameVio.KittyPawp
 {

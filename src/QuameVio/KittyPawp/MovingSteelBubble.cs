@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace QuameVio.KittyPawp
 {
@@ -98,7 +97,7 @@ namespace QuameVio.KittyPawp
         {
             var dict = base.KeyAndPropertyNameMapping();
 
-            dict.Add("direction", GetPropertyName(x => x.direction));
+            dict.Add("direction", PropertyHelper<MovingSteelBubble>.GetProperty(x => x.direction).Name);
 
             return dict;
         }

@@ -1,4 +1,3 @@
-using QuameVio.KittyPawp.Game;
 using UnityEngine;
 
 namespace QuameVio.KittyPawp
