@@ -1,0 +1,52 @@
+using KittyPawp.Example;
+using QuameVio.KittyPawp;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A board scene for the tests: camera, sound, localisation, bubble prefabs and a board.
+/// </summary>
+class Scene
+{
+    public readonly Board board;
+    public readonly BubbleDatabase database;
+
+    public Scene()
+    {
+        PlayerLoop.Clear();
+        Prefabs.Camera();
+        Prefabs.AudioManager();
+        Localization localization = new GameObject("Localization").AddComponent<Localization>();
+        localization.parentObjects = new GameObject[0];
+        localization.locales = new[] { "en" };
+        localization.fonts = new[] { new Font() };
+        localization.tmproFonts = new[] { new TextMeshProFont() };
+        database = Prefabs.BubbleDatabase();
+        board = Object.Instantiate(Prefabs.Board());
+        board.Init();
+    }
+
+    public T Place<T>(BubbleType bubbleType, int col, int row, BubbleColorMask color = BubbleColorMask.none) where T : BaseBubble
+    {
+        T bubble = PoolManager.GetInstance(database.GetBubblePrefab(bubbleType)).GetComponent<T>();
+        if (color != BubbleColorMask.none)
+        {
+            bubble.bubbleColorMask = color;
+        }
+        board.SetCell(col, row, bubble, bubble.layer);
+        return bubble;
+    }
+
+    public ColoredBubble Place(int col, int row, BubbleColorMask color)
+    {
+        return Place<ColoredBubble>(BubbleType.normal, col, row, color);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (float time = 0f; time < seconds; time += 1f / 30f)
+        {
+            PlayerLoop.Frame(1f / 30f);
+        }
+    }
+}
