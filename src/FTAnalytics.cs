@@ -8,16 +8,32 @@ using UnityEngine;
 /// </summary>
 public static class FTAnalytics
 {
+    /// <summary>
+    /// Event end times are seconds since the Unix epoch (UTC), like PlayerData.lastLifeReplenished;
+    /// 0 means no event.
+    /// </summary>
     [Serializable]
     public class PlayerDataWeb
     {
+        public string currentKitty = "default";
+        public List<string> unlockedKitties = new List<string>();
+        public List<string> pendingKitties = new List<string>();
+        public string abGroup = "A";
+        public bool hasDoneIAP;
+        public double challengeEventEndTime;
+        public double unlimitedLivesEventEndTime;
     }
 
     public static PlayerDataWeb playerDataWeb = new PlayerDataWeb();
     public static bool newChallengeEventKittyRewardHistoryFlag;
 
-    public static string GetABGroup() { throw new NotImplementedException("issue 7"); }
-    public static bool IsUnlimitedLivesEventInUse() { return false; }
+    public static string GetABGroup() { return playerDataWeb.abGroup; }
+
+    public static bool IsUnlimitedLivesEventInUse()
+    {
+        return (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds < playerDataWeb.unlimitedLivesEventEndTime;
+    }
+
     public static bool HasDoneIAP() { throw new NotImplementedException("issue 8"); }
     public static string GetCurrentKitty() { throw new NotImplementedException("issue 8"); }
     public static void SetCurrentKitty(string kitty) { throw new NotImplementedException("issue 8"); }
