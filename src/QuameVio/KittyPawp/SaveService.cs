@@ -174,8 +174,8 @@ namespace QuameVio.KittyPawp{
 				// The local timer is newer, so the local life stays as it is.
 				s_activePlayerData.life = s_activePlayerData.life;
 			}else if( s_activePlayerData.lastLifeReplenished < playerData.lastLifeReplenished ){
-				s_activePlayerData.lastLifeReplenished = playerData.lastLifeReplenished;
 				s_activePlayerData.life = playerData.life;
+				s_activePlayerData.lastLifeReplenished = playerData.lastLifeReplenished;
 			}else{
 				// Equal timestamps keep the lower life count, so lives spent on either side are
 				// not restored.
