@@ -435,6 +435,8 @@ public class Localization : MonoBehaviour
 						{
 							lockedIndex ++;
 						}
+						// Back on the last digit, so the loop's step keeps the character after it.
+						lockedIndex --;
 
 						while(originalIndex < original.Length && !IsNumber(original, originalIndex))
 						{
