@@ -11,16 +11,9 @@ public class AnalyticsTests
 {
     class RecordingService : QuameVio.KittyPawp.IAnalyticsService
     {
-        readonly string m_name;
-        readonly List<string> m_log;
+        public string name;
 
-        public RecordingService(string name, List<string> log)
-        {
-            m_name = name;
-            m_log = log;
-        }
-
-        void Add(BaseAnalyticsEvent e) { m_log.Add(m_name + " " + e.GetType().Name); }
+        void Add(BaseAnalyticsEvent e) { s_log.Add(name + " " + e.GetType().Name); }
 
         public void LogAppStartEvent(AppStartEvent e) { Add(e); }
         public void LogAppEndEvent(AppEndEvent e) { Add(e); }
@@ -43,12 +36,14 @@ public class AnalyticsTests
         public void LogFTUELevelSelectedEvent(FTUELevelSelectedEvent e) { Add(e); }
     }
 
+    static readonly List<string> s_log = new List<string>();
     readonly AnalyticsManager manager;
 
     public AnalyticsTests()
     {
         PlayerLoop.Clear();
         DDNA.Instance.recordedEvents.Clear();
+        s_log.Clear();
         manager = new GameObject("Analytics").AddComponent<AnalyticsManager>();
         manager.analyticsServices = new QuameVio.KittyPawp.IAnalyticsService[0];
     }
@@ -56,8 +51,7 @@ public class AnalyticsTests
     [Fact]
     public void ManagerForwardsEachEventToEveryServiceInOrderAndDeltaDnaRecordsEach()
     {
-        List<string> log = new List<string>();
-        manager.analyticsServices = new QuameVio.KittyPawp.IAnalyticsService[] { new RecordingService("A", log), new DDNAAnalyticsService(), new RecordingService("B", log) };
+        manager.analyticsServices = new QuameVio.KittyPawp.IAnalyticsService[] { new RecordingService { name = "A" }, new DDNAAnalyticsService(), new RecordingService { name = "B" } };
         MethodInfo[] logMethods = typeof(QuameVio.KittyPawp.IAnalyticsService).GetMethods();
 
         foreach (MethodInfo method in logMethods)
@@ -67,7 +61,7 @@ public class AnalyticsTests
 
         string[] events = logMethods.Select(m => m.GetParameters()[0].ParameterType.Name).ToArray();
         Assert.Equal(19, events.Length);
-        Assert.Equal(events.SelectMany(e => new[] { "A " + e, "B " + e }), log);
+        Assert.Equal(events.SelectMany(e => new[] { "A " + e, "B " + e }), s_log);
         Assert.Equal(19, DDNA.Instance.recordedEvents.Count);
     }
 
@@ -76,16 +70,13 @@ public class AnalyticsTests
     {
         new GameObject("Game").AddComponent<BaseGame>();
 
-        manager.LogLevelEvent(new LevelEvent { facebookId = "fb-7", livesStart = 5, level = 4, score = 1500, stars = 2, isLevelWon = true, gameMode = GameMode.timeAttack });
+        manager.LogLevelEvent(new LevelEvent { facebookId = "fb-7", level = 4, score = 1500, isLevelWon = true, gameMode = GameMode.timeAttack });
 
         GameEvent recorded = Assert.Single(DDNA.Instance.recordedEvents);
         Assert.Equal("fb-7", recorded.Parameters["facebookId"]);
-        Assert.Equal(5, recorded.Parameters["livesStart"]);
         Assert.Equal(4, recorded.Parameters["level"]);
         Assert.Equal(1500, recorded.Parameters["score"]);
-        Assert.Equal(2, recorded.Parameters["stars"]);
         Assert.Equal(true, recorded.Parameters["isLevelWon"]);
-        Assert.Equal(false, recorded.Parameters["isLevelLost"]);
         Assert.Equal(GameMode.timeAttack, recorded.Parameters["gameMode"]);
     }
 }

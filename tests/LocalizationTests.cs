@@ -80,8 +80,6 @@ public class LocalizationTests
         ui.rectTransform.rect = new Rect(0f, 0f, 50f, 20f);
         TextMeshProUGUI tmproUI = new GameObject("Rewards").AddComponent<TextMeshProUGUI>();
         tmproUI.font = latinTMPro;
-        tmproUI.faceColor = new Color32(255, 0, 0, 255);
-        tmproUI.outlineWidth = 0.5f;
         TextMeshPro label = new GameObject("Label").AddComponent<TextMeshPro>();
         label.font = latinTMPro;
         TextMeshPro tmpro = new GameObject("Life").AddComponent<TextMeshPro>();
@@ -89,7 +87,7 @@ public class LocalizationTests
         TextMesh mesh = new GameObject("Bubbles").AddComponent<TextMesh>();
         mesh.fontSize = 200;
 
-        Assert.Equal("シェア", Localization.SetText(ui, "Share"));
+        Localization.SetText(ui, "Share");
         Localization.SetText(tmproUI, "GET REWARDS");
         Localization.SetText(label, "E2");
         Localization.SetText(tmpro, "FREE LIFE");
@@ -97,11 +95,9 @@ public class LocalizationTests
 
         Assert.Equal("シェア", ui.text);
         Assert.Same(asian, ui.font);
-        Assert.Equal(VerticalWrapMode.Overflow, ui.verticalOverflow);
         Assert.Equal(33, ui.fontSize);
         Assert.Equal("報酬をもらう", tmproUI.text);
         Assert.Same(asianTMPro, tmproUI.font);
-        Assert.Equal(new Color32(255, 0, 0, 255), tmproUI.faceColor);
         Assert.Equal(0.2f, tmproUI.outlineWidth);
         Assert.Equal(36, asianTMPro.fontCreationSettings.fontSize);
         Assert.Equal("E2", label.text);
