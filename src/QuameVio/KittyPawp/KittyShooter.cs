@@ -1,4 +1,4 @@
-using System;
+using SmoothMoves;
 using UnityEngine;
 
 namespace QuameVio.KittyPawp
@@ -8,8 +8,35 @@ namespace QuameVio.KittyPawp
     /// </summary>
     public class KittyShooter : MonoBehaviour
     {
-        public void PlayLevelStart() { throw new NotImplementedException("issue 4"); }
-        public void PlayWin() { throw new NotImplementedException("issue 4"); }
-        public void PlayLose() { throw new NotImplementedException("issue 4"); }
+        [SerializeField]
+        BoneAnimation boneAnimation;
+        [SerializeField]
+        string levelStartClipName = "LevelStart";
+        [SerializeField]
+        string winClipName = "Win";
+        [SerializeField]
+        string loseClipName = "Lose";
+
+        public void PlayLevelStart()
+        {
+            Play(levelStartClipName);
+        }
+
+        public void PlayWin()
+        {
+            Play(winClipName);
+        }
+
+        public void PlayLose()
+        {
+            Play(loseClipName);
+        }
+
+        void Play(string clipName)
+        {
+            boneAnimation.RestoreOriginalMaterials();
+            boneAnimation.SwapMaterial(boneAnimation.mMaterials[0], KittySkinManager.GetSkinMaterial(FTAnalytics.GetCurrentKitty()));
+            boneAnimation.Play(clipName);
+        }
     }
 }
