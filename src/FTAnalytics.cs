@@ -21,6 +21,7 @@ public static class FTAnalytics
         public string abGroup = "A";
         public bool hasDoneIAP;
         public double challengeEventEndTime;
+        public string challengeRewardPrize = string.Empty;
         public double unlimitedLivesEventEndTime;
     }
 
@@ -29,27 +30,93 @@ public static class FTAnalytics
 
     public static string GetABGroup() { return playerDataWeb.abGroup; }
 
-    public static bool IsUnlimitedLivesEventInUse()
+    static readonly Dictionary<string, Dictionary<string, string>> s_eventAttributes = new Dictionary<string, Dictionary<string, string>>();
+    static readonly Ads.RewardedAd s_rewardedAd = new Ads.RewardedAd();
+
+    static double Now()
     {
-        return (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds < playerDataWeb.unlimitedLivesEventEndTime;
+        return (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
     }
 
-    public static bool HasDoneIAP() { throw new NotImplementedException("issue 8"); }
-    public static string GetCurrentKitty() { throw new NotImplementedException("issue 8"); }
-    public static void SetCurrentKitty(string kitty) { throw new NotImplementedException("issue 8"); }
-    public static string[] GetUnlockedKitties() { throw new NotImplementedException("issue 8"); }
-    public static string[] GetPendingKitties() { throw new NotImplementedException("issue 8"); }
-    public static void RedeemKitty(string kitty) { throw new NotImplementedException("issue 8"); }
-    public static bool IsChallengeEventActive() { throw new NotImplementedException("issue 8"); }
-    public static string GetChallengeRewardPrize() { throw new NotImplementedException("issue 8"); }
-    public static string GetChallengeEventRemainingTime() { throw new NotImplementedException("issue 8"); }
-    public static int GetHighestCompletedLevel() { throw new NotImplementedException("issue 8"); }
-    public static void ResetEvent(string eventName) { throw new NotImplementedException("issue 8"); }
-    public static void SetEventAttribute(string eventName, string attribute, string value) { throw new NotImplementedException("issue 8"); }
-    public static void LogEvent(string eventName) { throw new NotImplementedException("issue 8"); }
+    public static bool IsUnlimitedLivesEventInUse()
+    {
+        return Now() < playerDataWeb.unlimitedLivesEventEndTime;
+    }
+
+    public static bool HasDoneIAP() { return playerDataWeb.hasDoneIAP; }
+    public static string GetCurrentKitty() { return playerDataWeb.currentKitty; }
+    public static void SetCurrentKitty(string kitty) { playerDataWeb.currentKitty = kitty; }
+    public static string[] GetUnlockedKitties() { return playerDataWeb.unlockedKitties.ToArray(); }
+    public static string[] GetPendingKitties() { return playerDataWeb.pendingKitties.ToArray(); }
+
+    /// <summary>
+    /// A pending kitty (won while away) becomes an unlocked one.
+    /// </summary>
+    public static void RedeemKitty(string kitty)
+    {
+        playerDataWeb.pendingKitties.Remove(kitty);
+        if (!playerDataWeb.unlockedKitties.Contains(kitty))
+        {
+            playerDataWeb.unlockedKitties.Add(kitty);
+        }
+    }
+
+    public static bool IsChallengeEventActive() { return Now() < playerDataWeb.challengeEventEndTime; }
+    public static string GetChallengeRewardPrize() { return playerDataWeb.challengeRewardPrize; }
+
+    /// <summary>
+    /// Hours, minutes and seconds left, e.g. "26:05:09"; "0:00:00" once the event has ended.
+    /// </summary>
+    public static string GetChallengeEventRemainingTime()
+    {
+        TimeSpan left = TimeSpan.FromSeconds(Math.Max(0.0, playerDataWeb.challengeEventEndTime - Now()));
+        return string.Format("{0}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds);
+    }
+
+    public static int GetHighestCompletedLevel() { return QuameVio.KittyPawp.SaveService.activePlayerData.highestLevelCompletedIndex; }
+
+    public static void ResetEvent(string eventName)
+    {
+        s_eventAttributes[eventName] = new Dictionary<string, string>();
+    }
+
+    public static void SetEventAttribute(string eventName, string attribute, string value)
+    {
+        if (!s_eventAttributes.ContainsKey(eventName))
+        {
+            ResetEvent(eventName);
+        }
+        s_eventAttributes[eventName][attribute] = value;
+    }
+
+    /// <summary>
+    /// Logs the event with the attributes set since its last reset.
+    /// </summary>
+    public static void LogEvent(string eventName)
+    {
+        string line = eventName;
+        Dictionary<string, string> attributes;
+        if (s_eventAttributes.TryGetValue(eventName, out attributes))
+        {
+            foreach (var attribute in attributes)
+            {
+                line += "; " + attribute.Key + ": " + attribute.Value;
+            }
+        }
+        Debug.Log(line);
+    }
+
     public static void Log(string message) { Debug.Log(message); }
     public static void Log2(string message) { Debug.Log(message); }
-    public static void CreateRewardedAd() { throw new NotImplementedException("issue 8"); }
-    public static bool RewardedAdsAvailable() { throw new NotImplementedException("issue 8"); }
-    public static void ShowRewardedAd(Action<bool> callback, string placement, string eventName) { throw new NotImplementedException("issue 8"); }
+    public static void CreateRewardedAd() { s_rewardedAd.Load(); }
+    public static bool RewardedAdsAvailable() { return s_rewardedAd.isReady; }
+
+    public static void ShowRewardedAd(Action<bool> callback, string placement, string eventName)
+    {
+        s_rewardedAd.Show(delegate(bool watched)
+        {
+            Log(eventName + " at " + placement + ", watched: " + watched);
+            callback(watched);
+        });
+    }
 }

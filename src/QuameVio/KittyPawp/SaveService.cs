@@ -24,6 +24,12 @@ namespace QuameVio.KittyPawp{
 			}
 		}
 
+		static public PlayerData activePlayerData{
+			get{
+				return s_activePlayerData;
+			}
+		}
+
 		public ISaver saver {
 			set {
 				s_saver = value;
