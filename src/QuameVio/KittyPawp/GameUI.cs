@@ -10,7 +10,18 @@ namespace QuameVio.KittyPawp
     {
         public static GameUI s_instance;
 
-        public void OpenAgeGatePopup(Action<bool> callback) { throw new NotImplementedException("issue 8"); }
+        [SerializeField] private ConfirmPopup ageGatePopup;
+
+        void Awake()
+        {
+            s_instance = this;
+        }
+
+        public void OpenAgeGatePopup(Action<bool> callback)
+        {
+            ageGatePopup.Open(callback);
+        }
+
         public void OfferSecondChance() { throw new NotImplementedException("issue 4"); }
     }
 }

@@ -14,6 +14,7 @@ namespace QuameVio.KittyPawp
 
         [SerializeField] private Button facebookButton;
         [SerializeField] private SaveService saveService;
+        [SerializeField] private ConfirmPopup ageGatePopup;
 
         /// <summary>
         /// Set by whoever starts the scene; the social service is not a scene object.
@@ -35,7 +36,10 @@ namespace QuameVio.KittyPawp
             facebookButton.onClick.RemoveListener(OnFacebookButtonClick);
         }
 
-        public void OpenAgeGatePopup(Action<bool> callback) { throw new NotImplementedException("issue 8"); }
+        public void OpenAgeGatePopup(Action<bool> callback)
+        {
+            ageGatePopup.Open(callback);
+        }
 
         void OnFacebookButtonClick()
         {
