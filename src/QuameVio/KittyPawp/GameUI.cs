@@ -11,6 +11,7 @@ namespace QuameVio.KittyPawp
     {
         public static GameUI s_instance;
 
+        [SerializeField] private ConfirmPopup ageGatePopup;
         [SerializeField]
         KittyPawp kittyPawp;
         [SerializeField]
@@ -36,7 +37,10 @@ namespace QuameVio.KittyPawp
             giveUpButton.onClick.RemoveListener(GiveUp);
         }
 
-        public void OpenAgeGatePopup(Action<bool> callback) { throw new NotImplementedException("issue 8"); }
+        public void OpenAgeGatePopup(Action<bool> callback)
+        {
+            ageGatePopup.Open(callback);
+        }
 
         /// <summary>
         /// Shows the video-ad panel for a second chance; an offer that cannot show gives up.
