@@ -164,8 +164,23 @@ namespace KittyPawp.Example
             Set(gameUI, "gameFsm", fsm);
             Set(gameUI, "videoAd", videoAd);
             Set(gameUI, "giveUpButton", Child(ui, "GiveUp").AddComponent<Button>());
+            Set(gameUI, "ageGatePopup", AgeGate(ui));
             ui.SetActive(true);
             return ui;
+        }
+
+        /// <summary>
+        /// The age gate: a confirm popup, closed until asked.
+        /// </summary>
+        public static ConfirmPopup AgeGate(GameObject parent)
+        {
+            GameObject gate = Child(parent, "AgeGate");
+            gate.SetActive(false);
+            gate.AddComponent<Animator>();
+            ConfirmPopup popup = gate.AddComponent<ConfirmPopup>();
+            Set(popup, "confirmButton", Child(gate, "AgeGateYes").AddComponent<Button>());
+            Set(popup, "cancelButton", Child(gate, "AgeGateNo").AddComponent<Button>());
+            return popup;
         }
 
         public static Text UIText(GameObject parent, string name)

@@ -12,19 +12,7 @@ public class PlayerDataTests
 {
     public PlayerDataTests()
     {
-        PlayerLoop.Clear();
-        PlayerPrefs.DeleteAll();
-        ParseObject.ClearTable();
-        FTAnalytics.playerDataWeb = new FTAnalytics.PlayerDataWeb();
-        ResetSaveService();
-    }
-
-    static void ResetSaveService()
-    {
-        foreach (string name in new[] { "s_activeUser", "s_activePlayerData", "s_saver" })
-        {
-            typeof(SaveService).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
+        Scene.Reset();
     }
 
     static void SetField(object target, string name, object value)
@@ -70,7 +58,7 @@ public class PlayerDataTests
         FTAnalytics.playerDataWeb.currentKitty = "tabby";
         service.Save();
 
-        ResetSaveService();
+        Scene.ResetSaveService();
         PlayerPrefs.Reload();
         FTAnalytics.playerDataWeb = new FTAnalytics.PlayerDataWeb();
         service = StartSaveService();
@@ -101,7 +89,7 @@ public class PlayerDataTests
 
         // An anonymous player signing in as a user with a save gets that save.
         PlayerPrefs.DeleteKey(SaveService.currentUserIdKey);
-        ResetSaveService();
+        Scene.ResetSaveService();
         service = StartSaveService();
         service.SetUser("bob");
         Assert.Equal(new[] { 1 }, service.playerData.levelResults.Keys.ToArray());

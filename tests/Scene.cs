@@ -1,3 +1,4 @@
+using System.Reflection;
 using KittyPawp.Example;
 using QuameVio.KittyPawp;
 using TMPro;
@@ -40,6 +41,28 @@ class Scene
     public ColoredBubble Place(int col, int row, BubbleColorMask color)
     {
         return Place<ColoredBubble>(BubbleType.normal, col, row, color);
+    }
+
+    /// <summary>
+    /// Clears the world and the game's saved and static state.
+    /// </summary>
+    public static void Reset()
+    {
+        PlayerLoop.Clear();
+        Random.InitState(1);
+        PlayerPrefs.DeleteAll();
+        Parse.ParseObject.ClearTable();
+        FTAnalytics.playerDataWeb = new FTAnalytics.PlayerDataWeb();
+        VideoAd.lastSecondChanceLevel = -1;
+        ResetSaveService();
+    }
+
+    public static void ResetSaveService()
+    {
+        foreach (string name in new[] { "s_activeUser", "s_activePlayerData", "s_saver" })
+        {
+            typeof(SaveService).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 
     public static void Run(float seconds)

@@ -11,7 +11,8 @@ namespace QuameVio.KittyPawp
     {
         public static GameUI s_instance;
 
-        [SerializeField] private ConfirmPopup ageGatePopup;
+        [SerializeField]
+        ConfirmPopup ageGatePopup;
         [SerializeField]
         KittyPawp kittyPawp;
         [SerializeField]

@@ -131,7 +131,6 @@ namespace QuameVio.KittyPawp
             m_secondChanceUsed = false;
 
             bubbleLauncher.BubbleThrownEvent += OnBubbleThrown;
-            bubbleLauncher.BubbleLandedEvent += Watch;
         }
 
         /// <summary>
