@@ -565,8 +565,8 @@ namespace QuameVio.KittyPawp
 						int price = -1;
 						kittyInfo.TryGetValue<int>("kittyPrice", out price);
 
-						int order = -1;
-						kittyInfo.TryGetValue<int>("kittyOrder", out order);
+						int order;
+						if (!kittyInfo.TryGetValue<int>("kittyOrder", out order)) order = -1;
 					
 						string startsAtString = string.Empty;
 						string endsAtString = string.Empty;
