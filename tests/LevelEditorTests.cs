@@ -83,6 +83,19 @@ public class LevelEditorTests
     }
 
     [Fact]
+    public void GridDrawerMarksEveryValidCellAndRedrawsOnResize()
+    {
+        Open();
+        Assert.Equal(5 * 11 + 5 * 10, Markers().Length);
+        Assert.Contains(Cell(9, 9), Markers().Select(m => m.transform.position));
+
+        editor.Top();
+        Paint("racoon", 3, 12);
+        Assert.Equal(7 * 11 + 6 * 10, Markers().Length);
+        Assert.Contains(Cell(3, 12), Markers().Select(m => m.transform.position));
+    }
+
+    [Fact]
     public void GoToSceneAndLoadLevelOpensTheEditorOnThatLevel()
     {
         Reset();
@@ -152,6 +165,11 @@ public class LevelEditorTests
     Vector3 Cell(int col, int row)
     {
         return editor.board.bubbleContainer.position + (Vector3)editor.board.GetPositionOnBoard(col, row);
+    }
+
+    SpriteRenderer[] Markers()
+    {
+        return editor.boardGridDrawer.GetComponentsInChildren<SpriteRenderer>();
     }
 
     string[] SaveStrings()

@@ -81,10 +81,9 @@ namespace QuameVio.KittyPawp.LevelEditor
 
 					Vector2 pos = board.GetPositionOnBoard(col, row);
 					circle.transform.parent = transform;
-					// Cell positions are relative to the board, so the container offset is added
-					// to get a world position.
-					circle.transform.position = pos + 
-                        (Vector2)board.bubbleContainer.transform.position;            
+					// The drawer follows the container (LateUpdate), so cell positions are local
+					// to it.
+					circle.transform.localPosition = pos;
 					circles.Add(circle);
 				}
 			}
