@@ -83,6 +83,28 @@ public class LevelEditorTests
     }
 
     [Fact]
+    public void TrimKeepsRowParityAndTopAndBottomPlaceTheContainer()
+    {
+        Open();
+        Paint("normal red", 4, 3);
+        Paint("normal blue", 2, 6);
+        Click("Trim");
+        IBubble red = editor.board.GetCell(4, 1);
+        Assert.Equal(BubbleColorMask.red, red.bubbleColorMask);
+        Assert.Equal(BubbleColorMask.blue, editor.board.GetCell(2, 4).bubbleColorMask);
+        Assert.Equal(5, editor.board.rowCount);
+        Assert.Equal(Cell(4, 1), red.gameObject.transform.position);
+        Frame();
+        Assert.Equal(5 * 11 - 2, Markers().Length);
+
+        Click("Top");
+        Assert.Equal(editor.board.maxY, editor.board.bubbleContainer.position.y, 3);
+        Click("Bottom");
+        float top = Camera.main.ScreenToWorldPoint(Vector3.up * Screen.height).y;
+        Assert.Equal(top - 0.5f - 9 * editor.board.verticalDistanceBetweenBubbles, Cell(2, 4).y, 3);
+    }
+
+    [Fact]
     public void GridDrawerMarksEveryValidCellAndRedrawsOnResize()
     {
         Open();
@@ -140,6 +162,11 @@ public class LevelEditorTests
     static void Select(string item, PointerEventData.InputButton button)
     {
         GameObject.Find(item).GetComponent<BasePaintable>().OnPointerClick(new PointerEventData { button = button });
+    }
+
+    static void Click(string button)
+    {
+        GameObject.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     }
 
     void Paint(string item, int col, int row)

@@ -88,6 +88,22 @@ namespace QuameVio.KittyPawp
             }
         }
 
+        /// <summary>
+        /// Also moves the bubbles below up to their new cells.
+        /// </summary>
+        public override void RemoveRows(int rowIndex, int noOfRowsToRemove)
+        {
+            base.RemoveRows(rowIndex, noOfRowsToRemove);
+            foreach (IBubble bubble in cells)
+            {
+                bubble.gameObject.transform.localPosition = GetPositionOnBoard(bubble.col, bubble.row);
+            }
+            if (noOfRowsToRemove > 0 && BoardSizeChanged != null)
+            {
+                BoardSizeChanged(colCount, rowCount);
+            }
+        }
+
         public Vector2 GetPositionOnBoard(int col, int row)
         {
             float x = col * 2f * cellRadius + (row % 2 != 0 ? cellRadius : 0f);
