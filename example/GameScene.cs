@@ -91,24 +91,6 @@ namespace KittyPawp.Example
             gameObject.SetActive(true);
         }
 
-        public static Localization Localization()
-        {
-            GameObject gameObject = new GameObject("Localization");
-            gameObject.SetActive(false);
-            Localization localization = gameObject.AddComponent<Localization>();
-            localization.parentObjects = new GameObject[0];
-            localization.locales = new[] { "en", "jp", "kr", "tc", "sc" };
-            localization.fonts = new Font[5];
-            localization.tmproFonts = new TextMeshProFont[5];
-            for (int i = 0; i < 5; i++)
-            {
-                localization.fonts[i] = new Font { name = localization.locales[i] };
-                localization.tmproFonts[i] = new TextMeshProFont { name = localization.locales[i] };
-            }
-            gameObject.SetActive(true);
-            return localization;
-        }
-
         static ScoreTextEffect ScoreTextEffect()
         {
             GameObject prefab = Prefab("ScoreText");
@@ -152,9 +134,9 @@ namespace KittyPawp.Example
             ui.SetActive(false);
             VideoAd videoAd = Child(ui, "VideoAd").AddComponent<VideoAd>();
             videoAd.baseTransform = Child(videoAd.gameObject, "Panel").transform;
-            videoAd.watchButton = Child(videoAd.baseTransform.gameObject, "Watch").AddComponent<Button>();
-            videoAd.watchText = UIText(videoAd.baseTransform.gameObject, "WatchText");
-            videoAd.buttonText = UIText(videoAd.watchButton.gameObject, "ButtonText");
+            videoAd.watchButton = NamedButton(videoAd.baseTransform.gameObject, "Watch");
+            videoAd.watchText = Label(videoAd.baseTransform.gameObject, "WatchText", string.Empty);
+            videoAd.buttonText = Label(videoAd.watchButton.gameObject, "ButtonText", string.Empty);
             videoAd.lifesIcon = Child(videoAd.baseTransform.gameObject, "LifesIcon");
             videoAd.bubblesIcon = Child(videoAd.baseTransform.gameObject, "BubblesIcon");
             videoAd.rowsIcon = Child(videoAd.baseTransform.gameObject, "RowsIcon");
@@ -163,31 +145,10 @@ namespace KittyPawp.Example
             Set(gameUI, "kittyPawp", kittyPawp);
             Set(gameUI, "gameFsm", fsm);
             Set(gameUI, "videoAd", videoAd);
-            Set(gameUI, "giveUpButton", Child(ui, "GiveUp").AddComponent<Button>());
+            Set(gameUI, "giveUpButton", NamedButton(ui, "GiveUp"));
             Set(gameUI, "ageGatePopup", AgeGate(ui));
             ui.SetActive(true);
             return ui;
-        }
-
-        /// <summary>
-        /// The age gate: a confirm popup, closed until asked.
-        /// </summary>
-        public static ConfirmPopup AgeGate(GameObject parent)
-        {
-            GameObject gate = Child(parent, "AgeGate");
-            gate.SetActive(false);
-            gate.AddComponent<Animator>();
-            ConfirmPopup popup = gate.AddComponent<ConfirmPopup>();
-            Set(popup, "confirmButton", Child(gate, "AgeGateYes").AddComponent<Button>());
-            Set(popup, "cancelButton", Child(gate, "AgeGateNo").AddComponent<Button>());
-            return popup;
-        }
-
-        public static Text UIText(GameObject parent, string name)
-        {
-            GameObject gameObject = Child(parent, name);
-            gameObject.AddComponent<RectTransform>().rect = new Rect(0f, 0f, 400f, 60f);
-            return gameObject.AddComponent<Text>();
         }
 
         static T Event<T>(T action, string eventName) where T : FsmStateAction

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using QuameVio.KittyPawp;
 using QuameVio.KittyPawp.LevelEditor;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,11 +17,7 @@ namespace KittyPawp.Example
         public static LevelEditor Build()
         {
             Prefabs.Camera();
-            Localization localization = new GameObject("Localization").AddComponent<Localization>();
-            localization.parentObjects = new GameObject[0];
-            localization.locales = new[] { "en" };
-            localization.fonts = new[] { new Font() };
-            localization.tmproFonts = new[] { new TextMeshProFont() };
+            Prefabs.Localization();
 
             BoardGridDrawer drawer = Prefabs.Prefab("BoardGridDrawer").AddComponent<BoardGridDrawer>();
             drawer.circle1Prefab = Prefabs.Art("GridCircleEven");

@@ -3,6 +3,7 @@ using SmoothMoves;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static KittyPawp.Example.Prefabs;
 
 namespace KittyPawp.Example
 {
@@ -16,16 +17,12 @@ namespace KittyPawp.Example
         {
             Prefabs.AudioManager();
             SaveService saveService = new GameObject("SaveService").AddComponent<SaveService>();
-            Kitties();
+            Prefabs.KittySkinManager();
 
             // Built inactive and wired, then woken at once, as a loaded scene is.
             GameObject canvas = new GameObject("Canvas");
             canvas.SetActive(false);
-            Localization localization = new GameObject("Localization").AddComponent<Localization>();
-            localization.parentObjects = new[] { canvas };
-            localization.locales = new[] { "en" };
-            localization.fonts = new[] { new Font() };
-            localization.tmproFonts = new[] { new TextMeshProFont() };
+            Prefabs.Localization(canvas);
 
             BoneAnimation kitty = KittyArt("Kitty");
             BoneAnimation garfield = KittyArt("Garfield");
@@ -44,11 +41,7 @@ namespace KittyPawp.Example
             menuButton.gameObject.AddComponent<Button>().onClick.AddListener(() => popup.isOn = true);
             popup.closeButton.onClick.AddListener(() => popup.isOn = false);
 
-            ConfirmPopup ageGate = Add<ConfirmPopup>(canvas, "AgeGatePopup");
-            ageGate.gameObject.SetActive(false);
-            ageGate.gameObject.AddComponent<Animator>();
-            Label(ageGate.gameObject, "Question", "Are you 13 or older?");
-            Prefabs.Set(Prefabs.Set(ageGate, "confirmButton", NamedButton(ageGate.gameObject, "Yes")), "cancelButton", NamedButton(ageGate.gameObject, "No"));
+            ConfirmPopup ageGate = Prefabs.AgeGate(canvas);
 
             VideoAd videoAd = Add<VideoAd>(canvas, "VideoAd");
             GameObject panel = Prefabs.Child(videoAd.gameObject, "Panel");
@@ -65,29 +58,6 @@ namespace KittyPawp.Example
             Prefabs.Set(Prefabs.Set(Prefabs.Set(worldMap, "facebookButton", NamedButton(canvas, "Facebook")), "saveService", saveService), "ageGatePopup", ageGate);
             worldMap.socialService = new KittyPawpSocialService("player-1", "Player", "player@example.com");
             canvas.SetActive(true);
-        }
-
-        /// <summary>
-        /// The free kitty, two sold for coins, garfield sold for money, one coming soon, one whose
-        /// sale has ended and one that is only a challenge prize.
-        /// </summary>
-        static void Kitties()
-        {
-            KittySkinManager manager = new GameObject("KittySkinManager").AddComponent<KittySkinManager>();
-            manager.kittyNames = new[] { "default", "tabby", "siamese", "garfield", "tuxedo", "calico", "ginger" };
-            manager.kittyTitles = new[] { "Kitty", "Tabby", "Siamese", "Garfield", "Tuxedo", "Calico", "Ginger" };
-            manager.kittyDescriptions = new[] { "Always there", "Striped", "Blue eyes", "Loves lasagna", "Dressed up", "Three colours", "Challenge winner" };
-            manager.kittyPrices = new[] { 0, 300, 500, -199, 800, 400, 0 };
-            manager.kittyOrders = new[] { 0, 1, 2, 3, 4, 5, 6 };
-            manager.kittyStartsAt = new[] { "", "", "", "", "2099-01-01", "2015-01-01", "" };
-            manager.kittyEndsAt = new[] { "", "", "", "", "", "2015-02-01", "" };
-            manager.kittyProductIds = new[] { "", "", "", "com.kittypawp.garfield", "", "", "" };
-            manager.kittiesAvailableForPurchase = new[] { "default", "tabby", "siamese", "garfield", "tuxedo", "calico" };
-            manager.kittyMaterials = new Material[manager.kittyNames.Length];
-            for (int i = 0; i < manager.kittyNames.Length; i++)
-            {
-                manager.kittyMaterials[i] = new Material { name = manager.kittyNames[i] };
-            }
         }
 
         static DressingRoomPopup DressingRoom(GameObject canvas, BoneAnimation kitty, BoneAnimation garfield)
@@ -127,33 +97,6 @@ namespace KittyPawp.Example
             GameObject art = Prefabs.Prefab(name);
             art.AddComponent<SkinnedMeshRenderer>();
             return art.AddComponent<BoneAnimation>();
-        }
-
-        /// <summary>
-        /// A UI object: it has a RectTransform, as on a canvas.
-        /// </summary>
-        static T Add<T>(GameObject parent, string name) where T : Component
-        {
-            GameObject child = Prefabs.Child(parent, name);
-            child.AddComponent<RectTransform>();
-            return child.AddComponent<T>();
-        }
-
-        static Text Label(GameObject parent, string name, string text)
-        {
-            Text label = Add<Text>(parent, name);
-            label.text = text;
-            return label;
-        }
-
-        /// <summary>
-        /// A button labelled with its name.
-        /// </summary>
-        static Button NamedButton(GameObject parent, string name)
-        {
-            Button button = Add<Button>(parent, name);
-            button.gameObject.AddComponent<Text>().text = name;
-            return button;
         }
     }
 }

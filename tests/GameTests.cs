@@ -93,7 +93,7 @@ public class GameTests
         Assert.Equal("SecondChance", state);
 
         Click("Watch");
-        Click("AgeGateYes");
+        Click("Yes");
         RunUntil("Aim");
         Assert.Equal(5, game.shotsLeft);
         int lives = Object.FindObjectOfType<SaveService>().playerData.life;
@@ -126,7 +126,7 @@ public class GameTests
         Assert.True(game.board.bubbleContainer.position.y < top - 5f);
 
         Click("Watch");
-        Click("AgeGateYes");
+        Click("Yes");
         RunUntil("Aim");
         Assert.Equal(top, game.board.bubbleContainer.position.y, 3);
     }

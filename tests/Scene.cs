@@ -1,7 +1,6 @@
 using System.Reflection;
 using KittyPawp.Example;
 using QuameVio.KittyPawp;
-using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -17,11 +16,7 @@ class Scene
         PlayerLoop.Clear();
         Prefabs.Camera();
         Prefabs.AudioManager();
-        Localization localization = new GameObject("Localization").AddComponent<Localization>();
-        localization.parentObjects = new GameObject[0];
-        localization.locales = new[] { "en" };
-        localization.fonts = new[] { new Font() };
-        localization.tmproFonts = new[] { new TextMeshProFont() };
+        Prefabs.Localization();
         database = Prefabs.BubbleDatabase();
         board = Object.Instantiate(Prefabs.Board());
         board.Init();
