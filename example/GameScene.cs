@@ -51,7 +51,7 @@ namespace KittyPawp.Example
             Set(kittyPawp, "scoreTextEffectPrefab", ScoreTextEffect());
 
             GameObject launcher = Child(game, "BubbleLauncher");
-            launcher.transform.position = new Vector3(0f, -6f, 0f);
+            launcher.transform.position = new Vector3(0f, -8f, 0f);
             kittyPawp.bubbleLauncher = launcher.AddComponent<BubbleLauncher>();
             Set(kittyPawp.bubbleLauncher, "kittyPawp", kittyPawp);
             Set(kittyPawp.bubbleLauncher, "aimLine", AimLine(game));
@@ -61,7 +61,7 @@ namespace KittyPawp.Example
             Set(kittyPawp.bubbleQueue, "bubbleDatabase", database);
             Set(kittyPawp.bubbleQueue, "currentPlacement", launcher.transform);
             GameObject next = Child(game, "NextBubble");
-            next.transform.position = new Vector3(-2f, -6.5f, 0f);
+            next.transform.position = new Vector3(-2f, -8.5f, 0f);
             Set(kittyPawp.bubbleQueue, "nextPlacement", next.transform);
 
             kittyPawp.superManager = Child(game, "Super").AddComponent<SuperManager>();

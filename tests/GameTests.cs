@@ -64,6 +64,8 @@ public class GameTests
     public void LevelOnePlayedToAWinSavesItsResultAndPrizes()
     {
         Start(0);
+        ShootAtMatchingBubble();
+        Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshPro>(), t => t.name == "ScoreText" && t.text == "10");
         while (state == "Aim")
         {
             ShootAtMatchingBubble();
@@ -112,6 +114,8 @@ public class GameTests
     public void TimeAttackIsLostWhenTheClockRunsOut()
     {
         Start(1);
+        Assert.NotNull(Object.FindObjectOfType<BackgroundMusicSetup>().m_textureToSet.sprite);
+        Assert.Contains(AudioManager.instance.GetComponents<AudioSource>(), a => a.isPlaying && a.loop && a.clip.name == "world1");
         RunUntil("SecondChance");
         Assert.Equal(0f, game.timeLeft);
         Assert.True(game.shotsLeft > 0);
@@ -150,6 +154,28 @@ public class GameTests
         RunUntil("Aim", "End");
         Assert.True(game.board.GetSize() < bubbles);
         Assert.Null(game.board.cells.OfType<FireballBubble>().FirstOrDefault());
+    }
+
+    [Fact]
+    public void AimLineDrawsDotsAlongTheBouncingPathOrALaser()
+    {
+        Start(0);
+        AimLine aimLine = Object.FindObjectOfType<AimLine>();
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(-5.5f, -4f, 0f));
+        Input.SetMouseButton(0, true);
+        PlayerLoop.Frame(1f / 30f);
+        PlayerLoop.Frame(1f / 30f);
+
+        Vector3[] path = aimLine.normalAimLine.points;
+        Assert.True(path.Length >= 3 && path[1].x < path[0].x && path[2].x > path[1].x, string.Join(" ", path));
+        Assert.True(Object.FindObjectsOfType<AimLineCircle>().Length > 5);
+
+        aimLine.isNormal = false;
+        PlayerLoop.Frame(1f / 30f);
+        Assert.Empty(Object.FindObjectsOfType<AimLineCircle>());
+        var laser = (Vectrosity.VectorLine)typeof(AimLine).GetField("rectLine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(aimLine);
+        Assert.Equal(path, laser.drawnPoints.ToArray());
+        Assert.Equal("Aim", state);
     }
 
     /// <summary>
