@@ -111,6 +111,25 @@ public class GameTests
     }
 
     [Fact]
+    public void BubblesLeftHangingDropOncePopsEnd()
+    {
+        Start(0);
+        ColoredBubble hanging = PoolManager.GetInstance(game.board.GetCell(3, 0).gameObject.GetComponent<BaseBubble>().prefab).GetComponent<ColoredBubble>();
+        hanging.bubbleColorMask = BubbleColorMask.green;
+        game.board.SetCell(6, 1, hanging);
+        ColoredBubble holder = (ColoredBubble)game.board.GetCell(6, 0);
+        ColoredBubble other = (ColoredBubble)game.board.GetCell(7, 0);
+        other.Pop();
+        Scene.Run(0.5f);
+        Assert.False(hanging.isDropped);
+
+        holder.Pop();
+        Scene.Run(0.5f);
+        Assert.True(hanging.isDropped);
+        Assert.Null(game.board.GetCell(6, 1));
+    }
+
+    [Fact]
     public void TimeAttackIsLostWhenTheClockRunsOut()
     {
         Start(1);

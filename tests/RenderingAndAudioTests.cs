@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -91,5 +92,39 @@ public class AudioSourcePoolTests
         Assert.Equal(1f, reused.volume);
         Assert.False(reused.playOnAwake);
         Assert.Equal(3, audio.GetComponents<AudioSource>().Length);
+    }
+}
+
+public class AudioManagerTests
+{
+    [Fact]
+    public void SoundsTakeTheirClipsSettingsAndAStingFollowsTheMusicVolume()
+    {
+        PlayerLoop.Clear();
+        QuameVio.KittyPawp.AudioManager audio = KittyPawp.Example.Prefabs.AudioManager();
+        AudioClip music = KittyPawp.Example.Prefabs.Clip("music", 30f);
+        AudioClip loop = KittyPawp.Example.Prefabs.Clip("loop", 0.1f);
+        AudioClip sting = KittyPawp.Example.Prefabs.Clip("sting", 0.1f);
+        KittyPawp.Example.Prefabs.Set(audio, "audioConfigPairs", new[]
+        {
+            new AudioConfigPair { audioClip = loop, config = new AudioClipConfiguration { loop = true, volume = 0.5f } },
+            new AudioConfigPair { audioClip = sting, config = new AudioClipConfiguration { isSting = true, stopBgm = true } }
+        });
+        audio.PlayBackgroundMusic(music);
+        audio.SetBackgroundMusicVolume(0.4f);
+        audio.SetSoundEffectsVolume(0.8f);
+
+        int looping = audio.PlaySoundEffect(loop);
+        int once = audio.PlaySoundEffect(KittyPawp.Example.Prefabs.Clip("pop", 0.1f));
+        Scene.Run(0.5f);
+        Assert.True(audio.IsSoundEffectPlaying(looping));
+        Assert.False(audio.IsSoundEffectPlaying(once));
+
+        audio.PlaySoundEffect(sting);
+        AudioSource[] sources = audio.GetComponents<AudioSource>();
+        Assert.Equal(0.4f, sources.Single(s => s.clip == music).volume, 3);
+        Assert.False(sources.Single(s => s.clip == music).isPlaying);
+        Assert.Equal(0.4f, sources.Single(s => s.clip == sting).volume, 3);
+        Assert.Equal(0.4f, sources.Single(s => s.clip == loop).volume, 3);
     }
 }
