@@ -220,7 +220,10 @@ namespace KittyPawp.Example
             fsm.AddState("End");
         }
 
-        static T Compare<T>(T action, string equal, string less, string greater) where T : FsmStateAction
+        /// <summary>
+        /// A row comparison sending the given events.
+        /// </summary>
+        public static T Compare<T>(T action, string equal, string less, string greater) where T : FsmStateAction
         {
             Set(action, "equalEvent", new FsmEvent(equal));
             Set(action, "lessThanEvent", new FsmEvent(less));

@@ -215,15 +215,6 @@ public class GameTests
         return probe.Fsm.ActiveStateName;
     }
 
-    static T Compare<T>(T action) where T : HutongGames.PlayMaker.FsmStateAction
-    {
-        foreach (string name in new[] { "equal", "lessThan", "greaterThan" })
-        {
-            Prefabs.Set(action, name + "Event", new HutongGames.PlayMaker.FsmEvent(name == "equal" ? "EQUAL" : name == "lessThan" ? "LESS" : "GREATER"));
-        }
-        return action;
-    }
-
     [Fact]
     public void RowComparisonsAndScrollToFitFireTheRightEvents()
     {
@@ -232,12 +223,12 @@ public class GameTests
         game.board.RemoveCell(bubble.col, bubble.row);
         game.board.SetCell(0, 14, bubble);
 
-        Assert.Equal("EQUAL", Fire(Compare(new KittyPawpCompareRowCount { rowCount = 15 })));
-        Assert.Equal("LESS", Fire(Compare(new KittyPawpCompareRowCount { rowCount = 16 })));
-        Assert.Equal("GREATER", Fire(Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 10 })));
+        Assert.Equal("EQUAL", Fire(GameScene.Compare(new KittyPawpCompareRowCount { rowCount = 15 }, "EQUAL", "LESS", "GREATER")));
+        Assert.Equal("LESS", Fire(GameScene.Compare(new KittyPawpCompareRowCount { rowCount = 16 }, "EQUAL", "LESS", "GREATER")));
+        Assert.Equal("GREATER", Fire(GameScene.Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 10 }, "EQUAL", "LESS", "GREATER")));
 
         Assert.Equal("FINISHED", Fire(new KittyPawpScrollToFitScreen { instant = true }));
-        Assert.Equal("EQUAL", Fire(Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 10 })));
-        Assert.Equal("LESS", Fire(Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 11 })));
+        Assert.Equal("EQUAL", Fire(GameScene.Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 10 }, "EQUAL", "LESS", "GREATER")));
+        Assert.Equal("LESS", Fire(GameScene.Compare(new KittyPawpCompareRowCountOnScreen { rowCount = 11 }, "EQUAL", "LESS", "GREATER")));
     }
 }

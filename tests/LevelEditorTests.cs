@@ -142,8 +142,7 @@ public class LevelEditorTests
 
     void Reset()
     {
-        PlayerLoop.Clear();
-        PlayerPrefs.DeleteAll();
+        Scene.Reset();
         SetRequestedLevel(null);
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using FullInspector;
 using Parse;
 using QuameVio.KittyPawp;
@@ -13,11 +12,6 @@ public class PlayerDataTests
     public PlayerDataTests()
     {
         Scene.Reset();
-    }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
     static SaveService StartSaveService()
@@ -211,8 +205,8 @@ public class PlayerDataTests
         GameObject map = new GameObject("WorldMap");
         map.SetActive(false);
         WorldMap worldMap = map.AddComponent<WorldMap>();
-        SetField(worldMap, "facebookButton", button);
-        SetField(worldMap, "saveService", service);
+        KittyPawp.Example.Prefabs.Set(worldMap, "facebookButton", button);
+        KittyPawp.Example.Prefabs.Set(worldMap, "saveService", service);
         worldMap.socialService = new KittyPawpSocialService("fb1", "Kit", "kit@example.com");
         map.SetActive(true);
 

@@ -17,12 +17,7 @@ public class StoreAndPopupTests : IDisposable
 
     public StoreAndPopupTests()
     {
-        PlayerLoop.Clear();
-        PlayerPrefs.DeleteAll();
-        ParseObject.ClearTable();
-        FTAnalytics.playerDataWeb = new FTAnalytics.PlayerDataWeb();
-        typeof(SaveService).GetField("s_activePlayerData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        VideoAd.lastSecondChanceLevel = -1;
+        Scene.Reset();
         Ads.RewardedAd.hasFill = true;
         Localization.localeString = null;
         DressingRoomPopup.previouslyViewedKitty = null;
