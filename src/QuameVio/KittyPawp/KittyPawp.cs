@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace QuameVio.KittyPawp
@@ -151,13 +152,9 @@ namespace QuameVio.KittyPawp
             shotsLeft--;
             bubblesFired++;
             Watch(bubble);
-            foreach (IBubble cell in board.cells)
+            foreach (IHandleBubbleThrown handler in board.cells.OfType<IHandleBubbleThrown>())
             {
-                IHandleBubbleThrown handler = cell as IHandleBubbleThrown;
-                if (handler != null)
-                {
-                    handler.OnBubbleThrown(bubble);
-                }
+                handler.OnBubbleThrown(bubble);
             }
         }
 
@@ -166,13 +163,9 @@ namespace QuameVio.KittyPawp
             m_poppingBubbles.Add(bubble);
             AddScore(bubble.popScore, bubble.gameObject.transform.position);
             superManager.AddCharge(1);
-            foreach (IBubble cell in board.cells)
+            foreach (IHandleBubblePop handler in board.cells.OfType<IHandleBubblePop>())
             {
-                IHandleBubblePop handler = cell as IHandleBubblePop;
-                if (handler != null)
-                {
-                    handler.OnBubblePopped(bubble);
-                }
+                handler.OnBubblePopped(bubble);
             }
         }
 
@@ -181,13 +174,9 @@ namespace QuameVio.KittyPawp
         /// </summary>
         void OnBubblePopEnded(IBubble bubble)
         {
-            foreach (IBubble cell in board.cells)
+            foreach (IHandleBubblePop handler in board.cells.OfType<IHandleBubblePop>())
             {
-                IHandleBubblePop handler = cell as IHandleBubblePop;
-                if (handler != null)
-                {
-                    handler.OnBubblePopEnded(bubble);
-                }
+                handler.OnBubblePopEnded(bubble);
             }
             m_poppingBubbles.Remove(bubble);
             if (m_poppingBubbles.Count == 0)
@@ -215,25 +204,17 @@ namespace QuameVio.KittyPawp
         public void StartTurn()
         {
             m_isClockRunning = true;
-            foreach (IBubble cell in board.cells)
+            foreach (IHandleTurnStart handler in board.cells.OfType<IHandleTurnStart>())
             {
-                IHandleTurnStart handler = cell as IHandleTurnStart;
-                if (handler != null)
-                {
-                    handler.OnTurnStart();
-                }
+                handler.OnTurnStart();
             }
         }
 
         public void EndTurn()
         {
-            foreach (IBubble cell in board.cells)
+            foreach (IHandleTurnEnd handler in board.cells.OfType<IHandleTurnEnd>())
             {
-                IHandleTurnEnd handler = cell as IHandleTurnEnd;
-                if (handler != null)
-                {
-                    handler.OnTurnEnd();
-                }
+                handler.OnTurnEnd();
             }
         }
 
