@@ -132,19 +132,10 @@ namespace KittyPawp.Example
         {
             GameObject ui = new GameObject("GameUI");
             ui.SetActive(false);
-            VideoAd videoAd = Child(ui, "VideoAd").AddComponent<VideoAd>();
-            videoAd.baseTransform = Child(videoAd.gameObject, "Panel").transform;
-            videoAd.watchButton = NamedButton(videoAd.baseTransform.gameObject, "Watch");
-            videoAd.watchText = Label(videoAd.baseTransform.gameObject, "WatchText", string.Empty);
-            videoAd.buttonText = Label(videoAd.watchButton.gameObject, "ButtonText", string.Empty);
-            videoAd.lifesIcon = Child(videoAd.baseTransform.gameObject, "LifesIcon");
-            videoAd.bubblesIcon = Child(videoAd.baseTransform.gameObject, "BubblesIcon");
-            videoAd.rowsIcon = Child(videoAd.baseTransform.gameObject, "RowsIcon");
-
             GameUI gameUI = ui.AddComponent<GameUI>();
             Set(gameUI, "kittyPawp", kittyPawp);
             Set(gameUI, "gameFsm", fsm);
-            Set(gameUI, "videoAd", videoAd);
+            Set(gameUI, "videoAd", VideoAd(ui));
             Set(gameUI, "giveUpButton", NamedButton(ui, "GiveUp"));
             Set(gameUI, "ageGatePopup", AgeGate(ui));
             ui.SetActive(true);

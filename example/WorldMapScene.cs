@@ -43,16 +43,7 @@ namespace KittyPawp.Example
 
             ConfirmPopup ageGate = Prefabs.AgeGate(canvas);
 
-            VideoAd videoAd = Add<VideoAd>(canvas, "VideoAd");
-            GameObject panel = Prefabs.Child(videoAd.gameObject, "Panel");
-            panel.transform.localPosition = new Vector3(0f, -600f, 0f);
-            videoAd.baseTransform = panel.transform;
-            videoAd.watchText = Label(panel, "WatchText", string.Empty);
-            videoAd.watchButton = NamedButton(panel, "Watch");
-            videoAd.buttonText = Label(videoAd.watchButton.gameObject, "ButtonText", string.Empty);
-            videoAd.lifesIcon = Prefabs.Child(panel, "LifeIcon");
-            videoAd.bubblesIcon = Prefabs.Child(panel, "BubblesIcon");
-            videoAd.rowsIcon = Prefabs.Child(panel, "RowsIcon");
+            VideoAd(canvas);
 
             WorldMap worldMap = canvas.AddComponent<WorldMap>();
             Prefabs.Set(Prefabs.Set(Prefabs.Set(worldMap, "facebookButton", NamedButton(canvas, "Facebook")), "saveService", saveService), "ageGatePopup", ageGate);
