@@ -310,17 +310,7 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, map, 0);
                 }
             }
-            copyRoot.m_activeSelf = true;
-            foreach (GameObject go in Lifecycle.Subtree(copyRoot))
-            {
-                if (go.activeInHierarchy)
-                {
-                    foreach (Component component in go.m_components.ToArray())
-                    {
-                        Lifecycle.Wake(component);
-                    }
-                }
-            }
+            copyRoot.SetActive(true);
             return (Object)map[original];
         }
 
