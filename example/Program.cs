@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using QuameVio.KittyPawp;
+using QuameVio.KittyPawp.LevelEditor;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,7 +19,7 @@ namespace KittyPawp.Example
     public static class Program
     {
         const float frameTime = 1f / 30f;
-        const string help = "commands: shoot X Y | click NAME [right] | key NAME | wait SECONDS | print | quit";
+        const string help = "commands: shoot X Y [right] | aim X Y | click NAME [right] | key NAME | wait SECONDS | print | quit";
 
         public static void Main(string[] args)
         {
@@ -30,8 +31,16 @@ namespace KittyPawp.Example
             PlayerLoop.RegisterScene("Game", () => GameScene.Build());
             PlayerLoop.RegisterScene("LevelEditor", () => LevelEditorScene.Build());
             PlayerLoop.RegisterScene("WorldMap", WorldMapScene.Build);
-            BaseGame.SetCurrentLevelIndex(0);
-            PlayerLoop.LoadLevelNow(args.Length > 0 ? args[0] : "Game");
+            if (args.Length > 1 && args[0] == "LevelEditor")
+            {
+                // The editor opens on the file as another scene would open it: at the end of the first frame.
+                LevelEditor.GoToSceneAndLoadLevel(args[1]);
+            }
+            else
+            {
+                BaseGame.SetCurrentLevelIndex(args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) - 1 : 0);
+                PlayerLoop.LoadLevelNow(args.Length > 0 ? args[0] : "Game");
+            }
             output.WriteLine(help);
             Settle();
             Print(output);
@@ -63,7 +72,7 @@ namespace KittyPawp.Example
             if (IsOver())
             {
                 QuameVio.KittyPawp.KittyPawp game = UnityEngine.Object.FindObjectOfType<QuameVio.KittyPawp.KittyPawp>();
-                output.WriteLine(game.IsGameWon() ? "Result: win, score " + game.score + ", " + game.stars + " stars" : "Result: loss, score " + game.score);
+                output.WriteLine(gameFsm.Fsm.PreviousActiveState.Name == "Win" ? "Result: win, score " + game.score + ", " + game.stars + " stars" : "Result: loss, score " + game.score);
             }
             PlayerLoop.Quit();
         }
@@ -73,17 +82,26 @@ namespace KittyPawp.Example
             switch (words[0])
             {
                 case "shoot":
+                case "aim":
                     Vector3 target = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+                    int mouseButton = words.Last() == "right" ? 1 : 0;
                     Input.mousePosition = Camera.main.WorldToScreenPoint(target);
-                    Input.SetMouseButton(0, true);
+                    Input.SetMouseButton(mouseButton, true);
                     PlayerLoop.Frame(frameTime);
-                    Input.SetMouseButton(0, false);
+                    if (words[0] == "shoot")
+                    {
+                        Input.SetMouseButton(mouseButton, false);
+                    }
                     break;
                 case "click":
                     GameObject clicked = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).First(g => g.name == string.Join(" ", words.Skip(1).Where(w => w != "right")));
                     Button button = clicked.GetComponent<Button>();
                     if (button != null)
                     {
+                        if (!button.interactable)
+                        {
+                            throw new InvalidOperationException(clicked.name + " is not interactable");
+                        }
                         button.onClick.Invoke();
                     }
                     foreach (IPointerClickHandler handler in clicked.GetComponents<IPointerClickHandler>())
@@ -142,7 +160,8 @@ namespace KittyPawp.Example
             Board board = UnityEngine.Object.FindObjectOfType<Board>();
             if (board != null && board.lastOccupiedRow >= 0)
             {
-                output.WriteLine("board (R Y G B P T colours; marks: f food, k kitty litter, m morph, r racoon, s moving steel, ? random):");
+                output.WriteLine("board, top row at y " + Number(board.bubbleContainer.position.y + board.GetPositionOnBoard(0, 0).y)
+                    + " (R Y G B P T colours; marks: f food, k kitty litter, m morph, r racoon, s moving steel, ? random):");
                 for (int row = 0; row <= board.lastOccupiedRow; row++)
                 {
                     StringBuilder line = new StringBuilder(row % 2 != 0 ? " " : string.Empty);
@@ -152,6 +171,12 @@ namespace KittyPawp.Example
                     }
                     output.WriteLine(line.ToString().TrimEnd());
                 }
+            }
+            NormalAimLine aimLine = UnityEngine.Object.FindObjectOfType<NormalAimLine>();
+            if (aimLine != null && aimLine.points != null)
+            {
+                output.WriteLine("aim line: " + string.Join(" ", aimLine.points.Select(p => "(" + Number(p.x) + ", " + Number(p.y) + ")"))
+                    + "  dots " + UnityEngine.Object.FindObjectsOfType<AimLineCircle>().Length);
             }
             QuameVio.KittyPawp.KittyPawp game = UnityEngine.Object.FindObjectOfType<QuameVio.KittyPawp.KittyPawp>();
             if (game != null && game.levelSettings != null)
@@ -164,6 +189,11 @@ namespace KittyPawp.Example
                 .Concat(UnityEngine.Object.FindObjectsOfType<TMP_Text>().Select(t => t.name + ": " + t.text))
                 .Where(t => !t.EndsWith(": "));
             output.WriteLine("texts: " + string.Join(" | ", texts));
+        }
+
+        static string Number(float value)
+        {
+            return value.ToString("0.##", CultureInfo.InvariantCulture);
         }
 
         static string Cell(IBubble[] bubbles)

@@ -91,6 +91,7 @@ namespace HutongGames.PlayMaker
         public GameObject Owner { get; internal set; }
         public string StartState { get; set; }
         public FsmState ActiveState { get; private set; }
+        public FsmState PreviousActiveState { get; private set; }
 
         public string ActiveStateName
         {
@@ -128,6 +129,7 @@ namespace HutongGames.PlayMaker
             {
                 action.OnExit();
             }
+            PreviousActiveState = ActiveState;
             Enter(m_states[target]);
         }
 
