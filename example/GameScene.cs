@@ -95,6 +95,9 @@ namespace KittyPawp.Example
         {
             GameObject prefab = Prefab("ScoreText");
             prefab.AddComponent<TextMeshPro>().font = new TextMeshProFont();
+            prefab.AddComponent<MeshRenderer>();
+            // The text draws above the bubbles.
+            prefab.AddComponent<SortingLayer>().sortingOrder = 10;
             prefab.AddComponent<Animator>();
             ScoreTextEffect effect = prefab.AddComponent<ScoreTextEffect>();
             Set(effect, "playParameter", "play");

@@ -1,5 +1,6 @@
 using QuameVio.KittyPawp;
 using SmoothMoves;
+using Store;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,13 +41,23 @@ namespace KittyPawp.Example
             // The buttons' scene calls: the menu button opens the store, its close button shuts it.
             menuButton.gameObject.AddComponent<Button>().onClick.AddListener(() => popup.isOn = true);
             popup.closeButton.onClick.AddListener(() => popup.isOn = false);
+            // A purchase request goes to the app store; once it has answered, the store reopens on
+            // the kitty that the popup remembered.
+            popup.RequestEvent += (skin, price) =>
+            {
+                popup.isOn = false;
+                AppStore.RequestPurchase(skin, price);
+                popup.isOn = true;
+            };
 
             ConfirmPopup ageGate = Prefabs.AgeGate(canvas);
 
             VideoAd(canvas);
 
+            Button facebookButton = NamedButton(canvas, "Facebook");
+            facebookButton.gameObject.tag = "facebook";
             WorldMap worldMap = canvas.AddComponent<WorldMap>();
-            Prefabs.Set(Prefabs.Set(Prefabs.Set(worldMap, "facebookButton", NamedButton(canvas, "Facebook")), "saveService", saveService), "ageGatePopup", ageGate);
+            Prefabs.Set(Prefabs.Set(Prefabs.Set(worldMap, "facebookButton", facebookButton), "saveService", saveService), "ageGatePopup", ageGate);
             worldMap.socialService = new KittyPawpSocialService("player-1", "Player", "player@example.com");
             canvas.SetActive(true);
         }

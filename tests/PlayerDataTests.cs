@@ -221,4 +221,27 @@ public class PlayerDataTests
         PlayerData saved = Deserialize(Rows("PlayerData").Single()["saveString"]);
         Assert.True(saved.levelResults.ContainsKey(0));
     }
+
+    [Fact]
+    public void AFacebookLoginInANewRunMergesTheEarlierRunsCloudSave()
+    {
+        KittyPawp.Example.WorldMapScene.Build();
+        SaveService service = UnityEngine.Object.FindObjectOfType<SaveService>();
+        service.playerData.SaveLevelResult(Result(2, 250, 3));
+        service.playerData.inventory.Add(ItemType.coin, 40);
+        GameObject.Find("Facebook").GetComponent<Button>().onClick.Invoke();
+        PlayerLoop.Quit();
+
+        PlayerPrefs.DeleteAll();
+        ParseObject.Reload();
+        Scene.ResetSaveService();
+        PlayerLoop.Clear();
+        KittyPawp.Example.WorldMapScene.Build();
+        service = UnityEngine.Object.FindObjectOfType<SaveService>();
+        Assert.Empty(service.playerData.levelResults);
+        GameObject.Find("Facebook").GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(250, service.playerData.levelResults[2].score);
+        Assert.Equal(40, service.playerData.inventory.GetQuantity(ItemType.coin));
+    }
 }

@@ -112,6 +112,7 @@ public class StoreAndPopupTests : IDisposable
         Assert.Equal("300", popup.priceText.text);
         Assert.True(popup.virtualCurrencyIcon.activeSelf);
         Click(popup.buyButton);
+        Assert.Equal(new object[] { true, "Tabby", null }, new object[] { popup.isOn, popup.kittyName.text, DressingRoomPopup.previouslyViewedKitty });
         Click(popup.rightButton);
         Click(popup.rightButton);
         Assert.Equal("Garfield", popup.kittyName.text);
@@ -123,7 +124,6 @@ public class StoreAndPopupTests : IDisposable
         Assert.Equal("Kitty", popup.kittyName.text);
 
         Assert.Equal(new[] { "tabby 300" }, requests);
-        Assert.Equal("tabby", DressingRoomPopup.previouslyViewedKitty);
     }
 
     [Fact]

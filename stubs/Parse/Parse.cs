@@ -1,15 +1,22 @@
-// Stand-in for the Parse SDK: the server is an in-process table (a list of saved rows per class
-// name). SaveAsync stores a copy of an object's fields there and queries read copies back out.
-// Every task is already complete when it is returned.
+// Stand-in for the Parse SDK: the server is a table (a list of saved rows per class name) kept in its
+// own file, Parse.json under Application.persistentDataPath, read at first use and written at each
+// save, so a later run (or a new device, whose PlayerPrefs.json is gone) finds the same rows. SaveAsync
+// stores a copy of an object's fields there and queries read copies back out. Every task is already
+// complete when it is returned.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using UnityEngine;
 
 namespace Parse
 {
     public class ParseObject
     {
+        const string objectIdKey = "objectId";
         static readonly Dictionary<string, List<ParseObject>> s_table = new Dictionary<string, List<ParseObject>>();
+        static bool s_read;
         static int s_lastObjectId;
 
         readonly Dictionary<string, object> m_fields = new Dictionary<string, object>();
@@ -53,7 +60,7 @@ namespace Parse
             lock (s_table)
             {
                 List<ParseObject> rows;
-                if (!s_table.TryGetValue(ClassName, out rows))
+                if (!table.TryGetValue(ClassName, out rows))
                 {
                     rows = new List<ParseObject>();
                     s_table[ClassName] = rows;
@@ -74,8 +81,56 @@ namespace Parse
                 {
                     rows.Add(Copy());
                 }
+                Write();
             }
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Writes every row, with its id, to the file.
+        /// </summary>
+        static void Write()
+        {
+            var rows = s_table.ToDictionary(c => c.Key, c => c.Value.Select(row => new Dictionary<string, object>(row.m_fields) { { objectIdKey, row.ObjectId } }));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(filePath, JsonConvert.SerializeObject(rows));
+        }
+
+        static string filePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "Parse.json"); }
+        }
+
+        /// <summary>
+        /// The rows, read from the file at first use.
+        /// </summary>
+        static Dictionary<string, List<ParseObject>> table
+        {
+            get
+            {
+                if (!s_read && File.Exists(filePath))
+                {
+                    foreach (var rows in JsonConvert.DeserializeObject<Dictionary<string, List<Dictionary<string, object>>>>(File.ReadAllText(filePath)))
+                    {
+                        s_table[rows.Key] = rows.Value.Select(fields => Row(rows.Key, fields)).ToList();
+                    }
+                }
+                s_read = true;
+                return s_table;
+            }
+        }
+
+        static ParseObject Row(string className, Dictionary<string, object> fields)
+        {
+            ParseObject row = new ParseObject(className);
+            row.ObjectId = (string)fields[objectIdKey];
+            s_lastObjectId = System.Math.Max(s_lastObjectId, int.Parse(row.ObjectId));
+            fields.Remove(objectIdKey);
+            foreach (var field in fields)
+            {
+                row.m_fields[field.Key] = field.Value;
+            }
+            return row;
         }
 
         public static ParseQuery<ParseObject> GetQuery(string className)
@@ -84,13 +139,27 @@ namespace Parse
         }
 
         /// <summary>
-        /// Empties the stand-in server, so tests start from no saved rows.
+        /// Empties the stand-in server and deletes its file, so tests start from no saved rows.
         /// </summary>
         public static void ClearTable()
+        {
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
+            Reload();
+        }
+
+        /// <summary>
+        /// Forgets the rows in memory, so the next use reads the file again, as a new run does (the
+        /// host's side).
+        /// </summary>
+        public static void Reload()
         {
             lock (s_table)
             {
                 s_table.Clear();
+                s_read = false;
             }
         }
 
@@ -102,7 +171,7 @@ namespace Parse
             lock (s_table)
             {
                 List<ParseObject> rows;
-                if (!s_table.TryGetValue(className, out rows))
+                if (!table.TryGetValue(className, out rows))
                 {
                     return new List<ParseObject>();
                 }

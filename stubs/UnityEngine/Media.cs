@@ -227,6 +227,10 @@ namespace UnityEngine
     {
     }
 
+    public class MeshRenderer : Renderer
+    {
+    }
+
     public class Font : Object
     {
     }

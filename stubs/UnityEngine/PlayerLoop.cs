@@ -148,12 +148,16 @@ namespace UnityEngine
             s_scenes[name]();
         }
 
+        /// <summary>
+        /// Sends OnApplicationQuit, then writes PlayerPrefs, as Unity does on quit.
+        /// </summary>
         public static void Quit()
         {
             foreach (Component component in LiveComponents().ToArray())
             {
                 Lifecycle.Send(component, "OnApplicationQuit");
             }
+            PlayerPrefs.Save();
         }
 
         public static void Pause(bool paused)
