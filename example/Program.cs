@@ -152,8 +152,9 @@ namespace KittyPawp.Example
         }
 
         /// <summary>
-        /// The board as colour letters, each followed by its kind's mark, odd rows shifted by half a
-        /// cell; then score, shots, state and the texts on screen.
+        /// The y of the board's top row and the board as colour letters, each followed by its kind's
+        /// mark, odd rows shifted by half a cell; the aim line while it shows; then score, shots,
+        /// state and the texts on screen.
         /// </summary>
         static void Print(TextWriter output)
         {
