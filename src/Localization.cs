@@ -39,8 +39,8 @@ public class Localization : MonoBehaviour
 
 	public static void UpdateLocalizationMap()
 	{
-		// The table is built only once; SetLocale clears it to null, and Localize returns the
-		// input unchanged until this runs again.
+		// The table is built only once; SetLocale clears it and builds it again. Localize returns
+		// the input unchanged while it is missing.
 		if(stringMap == null)
 		{	
 			TextAsset textAsset = (TextAsset) Resources.Load("Localized/localization", typeof(TextAsset));
@@ -344,6 +344,9 @@ public class Localization : MonoBehaviour
 		stringMap = null;
 		PlayerPrefs.SetString("localeString", locale);
 		localeString = locale;
+		UpdateLocalizationMap();
+		localeFont = null;
+		localeTMProFont = null;
 		if(s_instance)
 		{
 			s_instance.UpdateExistingText();
@@ -483,8 +486,8 @@ public class Localization : MonoBehaviour
 	{
 		if(localeFont == null)
 		{
-			// The first font is the fallback for a locale not listed; the result is cached and
-			// never reset by SetLocale.
+			// The first font is the fallback for a locale not listed; the result is cached until
+			// SetLocale resets it.
 			localeFont = s_instance.fonts[0];
 
 			string locale = GetLocale();

@@ -19,10 +19,11 @@ public class BaseGridTests
     }
 
     [Fact]
-    public void SetCellGrowsTheGridAndNegativePositionsReadAsNull()
+    public void SetCellGrowsTheGridAndPositionsOffTheGridReadAsNull()
     {
         IBubble bubble = Bubble();
         board.SetCell(12, 14, bubble);
+        board.SetCell(0, 14, Bubble());
 
         Assert.Equal(13, board.colCount);
         Assert.Equal(15, board.rowCount);
@@ -31,6 +32,7 @@ public class BaseGridTests
         Assert.Equal(14, bubble.row);
         Assert.Null(board.GetCell(-1, 14));
         Assert.Null(board.GetCells(12, -1));
+        Assert.Null(board.GetCells(13, 13));
     }
 
     [Fact]
@@ -73,5 +75,19 @@ public class BaseGridTests
         Assert.Equal(10, board.rowCount);
         Assert.Equal(5, board.firstOccupiedRow);
         Assert.Equal(5, board.lastOccupiedRow);
+    }
+
+    [Fact]
+    public void RemoveRowsKeepsACellShiftedIntoARemovedRowOfAnotherLayer()
+    {
+        IBubble shifted = Bubble();
+        board.SetCell(2, 3, shifted);
+        board.SetCell(2, 1, Bubble(), 1);
+
+        board.RemoveRows(1, 2);
+
+        Assert.Same(shifted, board.GetCell(2, 1));
+        Assert.Null(board.GetCell(2, 1, 1));
+        Assert.Equal(1, board.GetSize());
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using QuameVio.KittyPawp;
 using UnityEngine;
 using Xunit;
@@ -155,7 +154,6 @@ public class BubbleTests
     [Fact]
     public void MorphWalksItsLevelColoursToOneStillOnTheBoard()
     {
-        typeof(MorphBubble).GetField("lastUpdated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
         scene.board.levelBubbleColors = new[] { BubbleColorMask.red, BubbleColorMask.yellow, BubbleColorMask.blue };
         scene.Place(0, 0, BubbleColorMask.red);
         ColoredBubble blue = scene.Place(1, 0, BubbleColorMask.blue);
@@ -174,9 +172,24 @@ public class BubbleTests
     }
 
     [Fact]
+    public void MorphOfANewLevelTakesItsFirstColourFromThatBoard()
+    {
+        scene.board.levelBubbleColors = new[] { BubbleColorMask.red, BubbleColorMask.yellow, BubbleColorMask.blue };
+        scene.Place(0, 0, BubbleColorMask.red);
+        scene.Place<MorphBubble>(BubbleType.morph, 5, 0).OnTurnStart();
+
+        Scene next = new Scene();
+        next.board.levelBubbleColors = scene.board.levelBubbleColors;
+        next.Place(0, 0, BubbleColorMask.yellow);
+        MorphBubble morph = next.Place<MorphBubble>(BubbleType.morph, 5, 0);
+        morph.OnTurnStart();
+
+        Assert.Equal(BubbleColorMask.yellow, morph.bubbleColorMask);
+    }
+
+    [Fact]
     public void MovingSteelMovesTurnsBouncesLocksAndPopsWithItsBubble()
     {
-        typeof(MovingSteelBubble).GetField("lastUpdated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
         Board board = scene.board;
         for (int col = 0; col <= 6; col++)
         {
@@ -207,5 +220,33 @@ public class BubbleTests
 
         board.GetCell(6, 0).Pop();
         Assert.True(mover.isPopped);
+    }
+
+    [Fact]
+    public void PooledAndNewMovingSteelOfTheNextLevelFaceRightAndMoveOnceATurnButNotOffTheEdge()
+    {
+        for (int col = 0; col <= 8; col++)
+        {
+            scene.Place(col, 0, BubbleColorMask.red);
+        }
+        MovingSteelBubble old = scene.Place<MovingSteelBubble>(BubbleType.movingSteel, 8, 0);
+        old.OnTurnEnd();
+        Assert.Equal(MovingSteelBubble.Direction.left, old.direction);
+        scene.board.RemoveCell(8, 0, old.layer);
+        PoolManager.PoolObject(old);
+
+        scene.Place(9, 0, BubbleColorMask.red);
+        scene.Place(10, 0, BubbleColorMask.red);
+        scene.Place(0, 1, BubbleColorMask.red);
+        MovingSteelBubble reused = scene.Place<MovingSteelBubble>(BubbleType.movingSteel, 2, 0);
+        MovingSteelBubble atEdge = scene.Place<MovingSteelBubble>(BubbleType.movingSteel, 9, 0);
+        MovingSteelBubble nextRow = scene.Place<MovingSteelBubble>(BubbleType.movingSteel, 0, 1);
+        nextRow.direction = MovingSteelBubble.Direction.left;
+        Assert.Same(old, reused);
+        Assert.Equal(MovingSteelBubble.Direction.right, reused.direction);
+
+        foreach (MovingSteelBubble steel in new[] { reused, atEdge, nextRow }) steel.OnTurnEnd();
+
+        Assert.Equal(new[] { 3, 10, 0 }, new[] { reused.col, atEdge.col, nextRow.col });
     }
 }

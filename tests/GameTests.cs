@@ -188,6 +188,12 @@ public class GameTests
         Vector3[] path = aimLine.normalAimLine.points;
         Assert.True(path.Length >= 3 && path[1].x < path[0].x && path[2].x > path[1].x, string.Join(" ", path));
         Assert.True(Object.FindObjectsOfType<AimLineCircle>().Length > 5);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(0f, 2f, 0f));
+        PlayerLoop.Frame(1f / 30f);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(-5.5f, -4f, 0f));
+        PlayerLoop.Frame(1f / 30f);
+        float[] distances = Object.FindObjectsOfType<AimLineCircle>().Select(c => c.distanceFromOrigin).ToArray();
+        Assert.Equal(distances.Length, distances.Distinct().Count());
 
         aimLine.isNormal = false;
         PlayerLoop.Frame(1f / 30f);

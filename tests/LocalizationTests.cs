@@ -136,6 +136,8 @@ public class LocalizationTests
 
         Assert.False(facebook.activeSelf);
         Assert.False(animator.enabled);
+        Assert.Equal("分享", Localization.Localize("Share"));
+        Assert.Same(latin, Localization.GetFont());
 
         Localization.localeString = null;
         new GameObject("Next start").AddComponent<Localization>();

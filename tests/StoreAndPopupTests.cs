@@ -62,6 +62,9 @@ public class StoreAndPopupTests : IDisposable
     [Fact]
     public void RemoteKittyInfoOverridesLocalValuesAndIsCachedForTheNextStart()
     {
+        ParseObject unknown = new ParseObject("KittyStore");
+        unknown["kittyId"] = "sphynx";
+        unknown.SaveAsync();
         ParseObject garfield = new ParseObject("KittyStore");
         garfield["kittyId"] = "garfield";
         garfield["kittyTitle"] = "Big Cat";
@@ -246,6 +249,12 @@ public class StoreAndPopupTests : IDisposable
         videoAd._OnWatchButton();
         Assert.Equal(new[] { false }, results);
         Assert.True(videoAd.watchButton.interactable);
+        Ads.RewardedAd.hasFill = true;
+        FTAnalytics.CreateRewardedAd();
+        videoAd._OnWatchButton();
+        Assert.Equal(new[] { false, true }, results);
+        Ads.RewardedAd.hasFill = false;
+        FTAnalytics.CreateRewardedAd();
         Assert.False(offer(4));
         Ads.RewardedAd.hasFill = true;
         FTAnalytics.CreateRewardedAd();
@@ -256,11 +265,11 @@ public class StoreAndPopupTests : IDisposable
         Click(videoAd.watchButton);
         Assert.True(ageGate.isOn);
         Click(answers.Single(button => button.name == "No"));
-        Assert.Equal(new[] { false }, results);
+        Assert.Equal(new[] { false, true }, results);
         Assert.True(videoAd.watchButton.interactable);
         Click(videoAd.watchButton);
         Click(answers.Single(button => button.name == "Yes"));
-        Assert.Equal(new[] { false, true }, results);
+        Assert.Equal(new[] { false, true, true }, results);
     }
 
     static BeatHighscorePopup HighscorePopup()

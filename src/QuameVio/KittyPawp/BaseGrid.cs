@@ -168,9 +168,9 @@ namespace QuameVio.KittyPawp
 
 		public virtual T[] GetCells(int col, int row)
 		{
-			// Negative positions give null, and a position with nothing in any layer gives an
-			// empty array.
-			if (row < 0 || col < 0)
+			// Negative positions and columns past the last give null, and a position with nothing
+			// in any layer gives an empty array.
+			if (row < 0 || col < 0 || col >= colCount)
 				return null;
 
 			System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>();
@@ -386,9 +386,9 @@ namespace QuameVio.KittyPawp
 				}
 				foreach(IGridCell cell in cellsToBeDeleted)
 				{
-					// RemoveCells clears that position in every layer, not only in the one being
-					// scanned.
-					RemoveCells(cell.col, cell.row);
+					// Only the layer being scanned is cleared: a layer already re-keyed may hold
+					// a shifted cell at that position.
+					RemoveCell(cell.col, cell.row, kvp.Key);
 				}
 				
 				// Re-arrange the cells

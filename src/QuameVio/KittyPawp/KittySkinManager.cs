@@ -273,7 +273,7 @@ namespace QuameVio.KittyPawp
 
 			// Sort by generic order first and then by order override!
 			storeKitties.Sort (delegate(string a, string b) {return _GetKittyOrder(a).CompareTo(_GetKittyOrder(b));});
-			storeKitties.Sort (delegate(string a, string b) {return _GetKittyOrderOverride(a).CompareTo(_GetKittyOrderOverride(b));});
+			storeKitties.Sort (delegate(string a, string b) {int c = _GetKittyOrderOverride(a).CompareTo(_GetKittyOrderOverride(b)); return c != 0 ? c : _GetKittyOrder(a).CompareTo(_GetKittyOrder(b));});
 
 			return storeKitties.ToArray ();
 		}
@@ -443,9 +443,9 @@ namespace QuameVio.KittyPawp
 		}
 
 		/// <summary>
-		/// Remote values override the local arrays at the local index of the remote id, so every
-		/// remote id must already be in kittyNames. Empty strings and a negative order keep the
-		/// local value. The price is always overwritten.
+		/// Remote values override the local arrays at the local index of the remote id; a remote id
+		/// not in kittyNames is left out. Empty strings and a negative order keep the local value.
+		/// The price is always overwritten.
 		/// </summary>
 		private void IncorporateRemoteKittyInfo()
 		{
@@ -461,8 +461,8 @@ namespace QuameVio.KittyPawp
 
 			for (int i = 0; i < remoteKittyInfo.kittyId.Count; i++)
 			{
-				// Rows without an id are skipped entirely.
-				if (string.IsNullOrEmpty (remoteKittyInfo.kittyId [i]))
+				// Rows without an id, or with an id this build does not have, are skipped entirely.
+				if (string.IsNullOrEmpty (remoteKittyInfo.kittyId [i]) || _GetKittyNameIndex (remoteKittyInfo.kittyId [i]) < 0)
 				{
 					continue;
 				}

@@ -95,10 +95,12 @@ namespace QuameVio.KittyPawp
         public override void OnSpawn()
         {
             // Art is set before base.OnSpawn and before any color is assigned. colorSequence is
-            // not reset, so a reused bubble keeps its earlier shuffle.
+            // not reset, so a reused bubble keeps its earlier shuffle. The shared colour cache is
+            // marked stale, so a bubble of a new level reads its own board on its first turn.
             SetArt(artPrefab, artPlacement);
             currentColorIndex = 0;
             turnCount = 0;
+            lastUpdated = -1;
 
             base.OnSpawn();
         }

@@ -61,7 +61,8 @@ namespace QuameVio.KittyPawp
 
         /// <summary>
         /// Shared across instances so the whole group is updated once per turn, by whichever
-        /// instance's OnTurnEnd runs first.
+        /// instance's OnTurnEnd runs first. Each spawn clears it and the spawned turnCount, so the
+        /// bubbles of a level count their turns together.
         /// </summary>
         private static int lastUpdated = -1;
         /// <summary>
@@ -77,6 +78,9 @@ namespace QuameVio.KittyPawp
 
             SetArt(artPrefab, artPlacement);
             affectedBubble = null;
+            m_direction = Direction.right;
+            turnCount = 0;
+            lastUpdated = -1;
 
             movingSteelAnimator = GetComponentInChildren<Animator>();
             movingSteelAnimator.SetBool("IsFacingRight", direction == Direction.right);
@@ -320,8 +324,9 @@ namespace QuameVio.KittyPawp
         {
             MovingSteelBubble movingSteelBubble = null;
 
+            // A column off the board would give the key of a cell in the next or previous row.
             var key = Board.GetOneDimensionalIndex(col, row, cachedBoard.colCount);
-            if(cachedMovingSteelBubbles.ContainsKey(key))
+            if(col >= 0 && col < cachedBoard.colCount && cachedMovingSteelBubbles.ContainsKey(key))
                 movingSteelBubble = cachedMovingSteelBubbles[key];
 
             return movingSteelBubble != null

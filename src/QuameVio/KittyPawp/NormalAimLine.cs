@@ -310,7 +310,7 @@ namespace QuameVio.KittyPawp
 				for(int i = 0; i < count; ++ i)
 				{
 					AimLineCircle aimLineCircle = GetCircle();
-					aimLineCircle.distanceFromOrigin = startAddDistance + distanceBetweenCircles * i;
+					aimLineCircle.distanceFromOrigin = startAddDistance + distanceBetweenCircles * (i + 1);
 					aimLineCircles.Add(aimLineCircle);
 					Vector2 tempPoint = GetPoint(aimLineCircle.distanceFromOrigin);
 					aimLineCircle.transform.position = tempPoint;

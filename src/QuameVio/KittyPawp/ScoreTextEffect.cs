@@ -67,8 +67,8 @@ namespace QuameVio.KittyPawp{
 			animator.SetTrigger( playParameter );
 			AudioManager.instance.PlaySoundEffect( sfx );
 
-			// The state is read in the same frame as the trigger, so it may still be the previous
-			// state until the transition begins.
+			// Waits a frame first so the trigger has entered its state before that state is read.
+			yield return null;
 			AnimatorStateInfo currentState = animator.GetCurrentAnimatorStateInfo( 0 );
 
 			// Waits until one full loop of the layer 0 state has played; normalizedTime reaching 1

@@ -183,12 +183,13 @@ public class VideoAd : MonoBehaviour
             }
 
                 
-            // The callback is cleared after one call so a later result cannot reach a caller from
-            // an earlier Show.
+            // The callback is cleared after a successful view so a later result cannot reach a
+            // caller from an earlier Show; a failed view keeps it for the player's next tap.
             if (watchCallback != null)
                 watchCallback(success);
 
-            watchCallback = null;
+            if (success == true)
+                watchCallback = null;
 
             if (success == false)
             {
