@@ -326,7 +326,7 @@ namespace QuameVio.KittyPawp
 
             // A column off the board would give the key of a cell in the next or previous row.
             var key = Board.GetOneDimensionalIndex(col, row, cachedBoard.colCount);
-            if(col >= 0 && col < cachedBoard.colCount && cachedMovingSteelBubbles.ContainsKey(key))
+            if(cachedBoard.IsValidGridPosition(col, row) && cachedMovingSteelBubbles.ContainsKey(key))
                 movingSteelBubble = cachedMovingSteelBubbles[key];
 
             return movingSteelBubble != null
