@@ -13,11 +13,11 @@ public class Localizable : MonoBehaviour
 
 	public void Localize()
 	{
-		Text domText = GetComponent<Text>();
-		if(domText != null)
+		Text text = GetComponent<Text>();
+		if(text != null)
 		{
-			domText.font = Localization.GetFont();
-			domText.text = Localization.Localize(domText.text);
+			text.font = Localization.GetFont();
+			text.text = Localization.Localize(text.text);
 		}
 	}
 }

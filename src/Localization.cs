@@ -121,16 +121,16 @@ public class Localization : MonoBehaviour
 			return;
 
 		GameObject[] facebookObjects = GameObject.FindGameObjectsWithTag("facebook");
-		foreach(var text in facebookObjects)
+		foreach(var facebookObject in facebookObjects)
 		{
-			if(text == null)
+			if(facebookObject == null)
 				continue;
 
-			Animator animator = text.GetComponent<Animator>();
+			Animator animator = facebookObject.GetComponent<Animator>();
 			if(animator != null)
 				animator.enabled = false;
 
-			text.SetActive(false);
+			facebookObject.SetActive(false);
 		}
 	}
 
@@ -235,18 +235,18 @@ public class Localization : MonoBehaviour
 
 	public static string SetText(Text ui, string original)
 	{
-		string locale = Localize(original);
+		string localized = Localize(original);
 		Font font = GetFont(); 
 		int fontSize = ui.fontSize;
 
 		// The font is swapped and resized only when the translation differs and the font is not
 		// already the locale font.
-		if(!locale.Equals(original) && ui.font != font)
+		if(!localized.Equals(original) && ui.font != font)
 		{
 			ui.font = GetFont();
 			ui.verticalOverflow = VerticalWrapMode.Overflow;
 
-			ui.text = locale;
+			ui.text = localized;
 
 			// The preferred width is measured after the new text and font are set, so it reflects
 			// the translated string.
@@ -264,13 +264,13 @@ public class Localization : MonoBehaviour
 			}
 		}
 
-		ui.text = locale;
-		return locale;
+		ui.text = localized;
+		return localized;
 	}
 
 	public static string SetText(TMPro.TextMeshProUGUI ui, string original)
 	{
-		string locale = Localize(original);
+		string localized = Localize(original);
 		TMPro.TextMeshProFont font = GetTMProFont();
 		Color32 outlineColor = ui.outlineColor;
 		// The outline width is always reset to 0.2 on a font swap, not carried over from the
@@ -279,7 +279,7 @@ public class Localization : MonoBehaviour
 		Color32 faceColor = ui.faceColor;
 		TMPro.FontCreationSetting creationSettings = ui.font.fontCreationSettings;
 
-		if(!locale.Equals(original) && ui.font != font)
+		if(!localized.Equals(original) && ui.font != font)
 		{
 			ui.font = GetTMProFont();
 			ui.faceColor = faceColor;
@@ -290,21 +290,21 @@ public class Localization : MonoBehaviour
 			ui.font.fontCreationSettings = creationSettings;
 		}
 
-		ui.text = locale;
+		ui.text = localized;
 
-		return locale;
+		return localized;
 	}
 
 	public static string SetText(TMPro.TextMeshPro ui, string original)
 	{
-		string locale = Localize(original);
+		string localized = Localize(original);
 		TMPro.TextMeshProFont font = GetTMProFont();
 		Color32 outlineColor = ui.outlineColor;
 		float outlineWidth = 0.2f;
 		Color32 faceColor = ui.faceColor;
 		TMPro.FontCreationSetting creationSettings = ui.font.fontCreationSettings;
 
-		if(!locale.Equals(original) && ui.font != font)
+		if(!localized.Equals(original) && ui.font != font)
 		{
 			ui.font = GetTMProFont();
 			ui.faceColor = faceColor;
@@ -313,17 +313,17 @@ public class Localization : MonoBehaviour
 			ui.font.fontCreationSettings = creationSettings;
 		}
 
-		ui.text = locale;
+		ui.text = localized;
 
-		return locale;
+		return localized;
 	}
 
 	public static string SetText(TextMesh ui, string original)
 	{
-		string locale = Localize(original);
+		string localized = Localize(original);
 		Font font = GetFont(); 
 
-		if(!locale.Equals(original) && ui.font != font)
+		if(!localized.Equals(original) && ui.font != font)
 		{
 			ui.font = GetFont();
 
@@ -334,8 +334,8 @@ public class Localization : MonoBehaviour
 			}
 		}
 
-		ui.text = locale;
-		return locale;
+		ui.text = localized;
+		return localized;
 	}
 
 	public static void SetLocale(string locale)
@@ -412,34 +412,34 @@ public class Localization : MonoBehaviour
 			}
 
 			string original = text;
-			string locked = stringMap[key][GetLocale()];
+			string translation = stringMap[key][GetLocale()];
 
 			string final = string.Empty;
 
 			int originalIndex = 0;
-			int lockedIndex = 0;
+			int translationIndex = 0;
 
 			// Numbers are spliced in unless the source starts with "1st", in which case the
 			// translation is used as is.
 			if(!original.ToLower().StartsWith("1st"))
 			{
-				for(; lockedIndex < locked.Length; lockedIndex++)
+				for(; translationIndex < translation.Length; translationIndex++)
 				{
-					if(!IsNumber(locked, lockedIndex))
+					if(!IsNumber(translation, translationIndex))
 					{
-						final +=locked[lockedIndex];
+						final +=translation[translationIndex];
 					}
 					else
 					{
 						// Each number run in the translation is skipped and replaced by the next
 						// number run from the source, e.g. "X 5 Y" and source "win 20 coins" give
 						// "X 20 Y".
-						while(lockedIndex < locked.Length && IsNumber(locked, lockedIndex))
+						while(translationIndex < translation.Length && IsNumber(translation, translationIndex))
 						{
-							lockedIndex ++;
+							translationIndex ++;
 						}
 						// Back on the last digit, so the loop's step keeps the character after it.
-						lockedIndex --;
+						translationIndex --;
 
 						while(originalIndex < original.Length && !IsNumber(original, originalIndex))
 						{
@@ -455,7 +455,7 @@ public class Localization : MonoBehaviour
 
 					// Near the end of the translation, one more source number is appended so a
 					// trailing number is not lost.
-					if(lockedIndex >= locked.Length - 1)
+					if(translationIndex >= translation.Length - 1)
 					{
 						while(originalIndex < original.Length && !IsNumber(original, originalIndex))
 						{
@@ -472,7 +472,7 @@ public class Localization : MonoBehaviour
 			}
 			else
 			{
-				final = locked;
+				final = translation;
 			}
 
 			// The output is always uppercased, including numbers and translated text.

@@ -481,19 +481,19 @@ namespace QuameVio.KittyPawp
 
 		private void UpdateFirstAndLastOccupiedRows()
 		{
-			List<int> occupiedIndicies = new List<int>();
+			List<int> occupiedIndices = new List<int>();
 			foreach (KeyValuePair<int, Dictionary<int, T> > kvp in m_grids)
 			{
-				occupiedIndicies.AddRange(kvp.Value.Keys);
+				occupiedIndices.AddRange(kvp.Value.Keys);
 			}
 			
-			if (occupiedIndicies.Count > 0) {
-				occupiedIndicies.Sort();
+			if (occupiedIndices.Count > 0) {
+				occupiedIndices.Sort();
 				// Keys are col + row * colCount with col below colCount, so integer division gives
 				// the row. For example, with 11 columns key 25 is row 2. After sorting, the
 				// smallest key across all layers lies in the first occupied row.
-				m_firstOccupiedRow = occupiedIndicies[0] / colCount;
-                m_lastOccupiedRow = occupiedIndicies[occupiedIndicies.Count - 1] / colCount;
+				m_firstOccupiedRow = occupiedIndices[0] / colCount;
+                m_lastOccupiedRow = occupiedIndices[occupiedIndices.Count - 1] / colCount;
             } else {
 				m_firstOccupiedRow = -1;
                 m_lastOccupiedRow = -1;

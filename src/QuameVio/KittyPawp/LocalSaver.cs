@@ -55,10 +55,10 @@ namespace QuameVio.KittyPawp{
 			// A failure here is only logged; the player data loaded above is still returned.
 			if( PlayerPrefs.HasKey( userId + "-PlayerDataWeb" ) ){
 
-				string playeDataWebString = PlayerPrefs.GetString( userId + "-PlayerDataWeb" );
+				string playerDataWebString = PlayerPrefs.GetString( userId + "-PlayerDataWeb" );
 
 				try {
-					FTAnalytics.PlayerDataWeb playerDataWeb = SerializationHelpers.DeserializeFromContent<FTAnalytics.PlayerDataWeb, JsonNetSerializer>( playeDataWebString );
+					FTAnalytics.PlayerDataWeb playerDataWeb = SerializationHelpers.DeserializeFromContent<FTAnalytics.PlayerDataWeb, JsonNetSerializer>( playerDataWebString );
 					FTAnalytics.playerDataWeb = playerDataWeb;
 				} catch (System.Exception e) {
 					Debug.LogError( "Player Data Web Error: " + e.Message );

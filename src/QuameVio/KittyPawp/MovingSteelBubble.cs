@@ -259,8 +259,8 @@ namespace QuameVio.KittyPawp
                 var index = kvp.Key;
                 // The key holds the starting cell, so the sprite is put back there and Move slides
                 // it to the new cell.
-                var temp_col = index % board.colCount;
-                var temp_row = index / board.colCount;
+                var startCol = index % board.colCount;
+                var startRow = index / board.colCount;
                 var hasToMove = moveFlags[steelBubble] == 1;
                 var hasToMoveLeft = moveFlags[steelBubble] == 2;
                 var shouldBounceBack = moveFlags[steelBubble] == 3;
@@ -270,14 +270,14 @@ namespace QuameVio.KittyPawp
                     // Assumes SetCell updates col/row, since Move snaps to GetPositionOnBoard(col,
                     // row) at the end.
                     board.SetCell(steelBubble.col + 1, steelBubble.row, steelBubble, steelBubble.layer);
-                    steelBubble.gameObject.transform.localPosition = board.GetPositionOnBoard(temp_col, temp_row);
+                    steelBubble.gameObject.transform.localPosition = board.GetPositionOnBoard(startCol, startRow);
                     steelBubble.MoveRight();
                 }
                 else if(hasToMoveLeft)
                 {
                     steelBubble.direction = Direction.left;
                     board.SetCell(steelBubble.col - 1, steelBubble.row, steelBubble, steelBubble.layer);
-                    steelBubble.gameObject.transform.localPosition = board.GetPositionOnBoard(temp_col, temp_row);
+                    steelBubble.gameObject.transform.localPosition = board.GetPositionOnBoard(startCol, startRow);
                     steelBubble.MoveLeft();
                 }
                 else

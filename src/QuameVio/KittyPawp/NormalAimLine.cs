@@ -290,11 +290,11 @@ namespace QuameVio.KittyPawp
 
 				for(int i = 0; i < segment; ++ i)
 				{
-					AimLineCircle aaaimLineCircle = GetCircle();
-					aaaimLineCircle.distanceFromOrigin = distanceBetweenCircles * i;
-					aimLineCircles.Add(aaaimLineCircle);
-					Vector2 tempPoint = GetPoint(aaaimLineCircle.distanceFromOrigin);
-					aaaimLineCircle.transform.position = tempPoint;
+					AimLineCircle aimLineCircle = GetCircle();
+					aimLineCircle.distanceFromOrigin = distanceBetweenCircles * i;
+					aimLineCircles.Add(aimLineCircle);
+					Vector2 tempPoint = GetPoint(aimLineCircle.distanceFromOrigin);
+					aimLineCircle.transform.position = tempPoint;
 				}
 				
 				return;

@@ -471,9 +471,9 @@ namespace QuameVio.KittyPawp.LevelEditor
 
             foreach (BubbleTypeBubbleDataPair bubbleSpec in levelData.bubbles)
             {
-                BubbleType bubbleTYpe = bubbleSpec.bubbleType;
+                BubbleType bubbleType = bubbleSpec.bubbleType;
 
-                GameObject bubblePrefab = this.bubbleDatabase.GetBubblePrefab(bubbleTYpe);
+                GameObject bubblePrefab = this.bubbleDatabase.GetBubblePrefab(bubbleType);
 
                 GameObject gameObject = Instantiate(bubblePrefab) as GameObject;
                 IBubble bubble = gameObject.GetComponent<IBubble>();
