@@ -259,7 +259,7 @@ public class Localization : MonoBehaviour
 			{
 				// The font is scaled by the available/preferred width ratio, e.g. size 40 with 300
 				// available and 400 preferred becomes 30.
-				float diff = ((float) xBound / (float) width);
+				float diff = xBound / width;
 				ui.fontSize = (int) (fontSize * diff);
 			}
 		}

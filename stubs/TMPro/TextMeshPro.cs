@@ -1,5 +1,5 @@
 // Stand-in for the TextMesh Pro plug-in's text components and font asset: they keep their text,
-// font and colours. The plug-in's enums and structs that the first commit carries stay in src/TMPro.
+// font and colours. The plug-in's enums and structs that the game's scripts carry stay in src/TMPro.
 using UnityEngine;
 
 namespace TMPro

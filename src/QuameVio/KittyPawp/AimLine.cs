@@ -157,8 +157,7 @@ namespace QuameVio.KittyPawp
 			foreach(Vector2 point in points)
 			{
 				// 2D points get z = 0.
-				Vector3 temp = (Vector3)point;
-				tempPoints.Add(temp);
+				tempPoints.Add(point);
 			}
 
 			this.points = tempPoints.ToArray();

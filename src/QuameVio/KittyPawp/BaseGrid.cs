@@ -325,7 +325,7 @@ namespace QuameVio.KittyPawp
 				// Build a new map of cells, using the new mapping function.
 				foreach (KeyValuePair<int, T> cellKvp in cells)
 				{
-					IGridCell cell = cellKvp.Value as IGridCell;
+					T cell = cellKvp.Value;
 					// Cells at or below rowIndex shift by the inserted count. With rowIndex 3 and
 					// 2 rows added, row 3 becomes row 5 and row 2 stays.
 					if (cell.row >= rowIndex)
@@ -335,7 +335,7 @@ namespace QuameVio.KittyPawp
 					
 					int newIndex = BaseGrid<T>.GetOneDimensionalIndex(cell.col, cell.row, newColCount);
 					
-					updatedCells.Add(newIndex, cell as T);
+					updatedCells.Add(newIndex, cell);
 				}
 				
 				// Remove the old mapping.
@@ -375,7 +375,7 @@ namespace QuameVio.KittyPawp
 				List<IGridCell> cellsToBeDeleted = new List<IGridCell>();
 				foreach(KeyValuePair<int, T> cellKvp in grid)
 				{
-					IGridCell cell = cellKvp.Value as IGridCell;
+					T cell = cellKvp.Value;
 					// Rows from rowIndex up to but not including rowIndex + noOfRowsToRemove are
 					// deleted. With rowIndex 2 and 3 rows removed, rows 2 to 4 go and row 5
 					// becomes row 2.
@@ -398,7 +398,7 @@ namespace QuameVio.KittyPawp
 				// Build a new map of cells, using the new mapping function.
 				foreach (KeyValuePair<int, T> cellKvp in  grid)
 				{
-					IGridCell cell = cellKvp.Value as IGridCell;
+					T cell = cellKvp.Value;
 					if (cell.row >= rowIndex + noOfRowsToRemove)
 					{
 						cell.row -= noOfRowsToRemove;
@@ -406,7 +406,7 @@ namespace QuameVio.KittyPawp
 					
 					int newIndex = BaseGrid<T>.GetOneDimensionalIndex(cell.col, cell.row, updatedColCount);
 					
-					updatedCells.Add(newIndex, cell as T);
+					updatedCells.Add(newIndex, cell);
 				}
 				
 				// Remove the old mapping.

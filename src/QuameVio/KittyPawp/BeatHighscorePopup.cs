@@ -63,14 +63,14 @@ namespace QuameVio.KittyPawp {
         public void SetMyInfo(LeaderboardEntry entry, int level, int rank, IKittyPawpSocialService social) {
             myName.text = entry.userData.name;
             myScore.text = entry.score.ToString();
-            myRank.text = (rank).ToString();
+            myRank.text = rank.ToString();
             social.GetProfilePicture(entry.userData.userId, SetMyImage);
         }
 
         public void SetTheirInfo(LeaderboardEntry entry, int level, int rank, IKittyPawpSocialService social) {
             theirName.text = entry.userData.name;
             theirScore.text = entry.score.ToString();
-            theirRank.text = (rank).ToString();
+            theirRank.text = rank.ToString();
             social.GetProfilePicture(entry.userData.userId, SetTheirImage);
             // Each new opponent re-enables sharing and resets the button label to "Share".
             canSendMessage = true;

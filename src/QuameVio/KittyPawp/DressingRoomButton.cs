@@ -67,7 +67,7 @@ namespace QuameVio.KittyPawp
 			
 			// The "garfield" skin uses its own rig prefab, and every other skin shares the regular
 			// one.
-			boneAnimation = GameObject.Instantiate(targetPrefab) as SmoothMoves.BoneAnimation;
+			boneAnimation = GameObject.Instantiate(targetPrefab);
 			
 			boneAnimation.transform.parent = animationPlacement;
 			

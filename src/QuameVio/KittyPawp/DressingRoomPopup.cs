@@ -92,7 +92,7 @@ namespace QuameVio.KittyPawp
 			else
 			{ targetPrefab = boneAnimationPrefab; }
 			
-			boneAnimation = GameObject.Instantiate(targetPrefab) as SmoothMoves.BoneAnimation;
+			boneAnimation = GameObject.Instantiate(targetPrefab);
 			
 			boneAnimation.transform.parent = animationPlacement;
 			
@@ -220,7 +220,7 @@ namespace QuameVio.KittyPawp
 			// price is shown as a plain number.
 			if(price < 0)
 			{
-				float roundedPrice = ((float)price * -1) / 100f;
+				float roundedPrice = (price * -1) / 100f;
 				priceText.text = "$" + roundedPrice.ToString();
 			}
 			

@@ -53,7 +53,7 @@ namespace QuameVio.KittyPawp
             popEffect.transform.parent = this.gameObject.transform;
             popEffect.transform.localPosition = Vector3.zero;
             popEffect.transform.localScale = Vector3.one;
-            popEffect.transform.localRotation = (Quaternion.identity);
+            popEffect.transform.localRotation = Quaternion.identity;
 
             // parent it to board if this bubble has not yet been attached to board
             if (row != -1 && col != -1 && !isDropped)

@@ -56,8 +56,8 @@ namespace QuameVio.KittyPawp
                 return;
 
             // only reveal for a bubble with exactly one color
-            if ((bubble.bubbleColorMask).HasMultipleColors() ||
-                !(bubble.bubbleColorMask).HasColor())
+            if (bubble.bubbleColorMask.HasMultipleColors() ||
+                !bubble.bubbleColorMask.HasColor())
             {
                 return;
             }
@@ -81,7 +81,7 @@ namespace QuameVio.KittyPawp
             popEffect.transform.parent = this.gameObject.transform;
             popEffect.transform.localPosition = Vector3.zero;
             popEffect.transform.localScale = Vector3.one;
-            popEffect.transform.localRotation = (Quaternion.identity);
+            popEffect.transform.localRotation = Quaternion.identity;
 
 
             // pop effect sound

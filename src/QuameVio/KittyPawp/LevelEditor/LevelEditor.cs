@@ -475,7 +475,7 @@ namespace QuameVio.KittyPawp.LevelEditor
 
                 GameObject bubblePrefab = this.bubbleDatabase.GetBubblePrefab(bubbleType);
 
-                GameObject gameObject = Instantiate(bubblePrefab) as GameObject;
+                GameObject gameObject = Instantiate(bubblePrefab);
                 IBubble bubble = gameObject.GetComponent<IBubble>();
                 bubble.Load(bubbleSpec.bubbleData);
 
